@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "New Station Effects", menuName = "Effects/StationEffect")]
+[RegisterEffectHandler(typeof(StationEffectHandler))]
+public class StationEffect : Effect
+{
+}

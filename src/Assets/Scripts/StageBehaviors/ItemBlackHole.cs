@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ItemBlackHole : MonoBehaviour {
+	void OnTriggerEnter(Collider other) {
+		if (other.tag == "Interactable") {
+			other.gameObject.layer = LayerMask.NameToLayer("ItemInHand");
+		}
+	}
+}

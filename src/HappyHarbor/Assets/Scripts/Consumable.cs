@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "New Consumable", menuName = "Items/Consumable")]
+public class Consumable : Item
+{
+    public Effect effect;
+}

@@ -1,0 +1,169 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.PostProcessing;
+
+public class Firestorm : RandomEvent
+{
+    [SerializeField]
+    DeliverableItem ammo;
+    int fireRate;
+    ShipTileManager tileManagerA;
+    ShipTileManager tileManagerB;
+    List<ShipTile> availableTilesA, availableTilesB;
+    [SerializeField]
+    int minFireRate = 1;
+    [SerializeField]
+    int maxFireRate = 1;
+    [SerializeField]
+    float timeBetweenShots = 5.0f;
+    [SerializeField]
+    float spawnHeight = 10.0f;
+
+    private SoundManager soundManager;
+
+    [SerializeField]
+    GameObject dragons;
+
+    void Start()
+    {
+        tileManagerA = InGameManager.Instance.shipsTileManager[0].GetComponent<ShipTileManager>();
+        tileManagerB = InGameManager.Instance.shipsTileManager[1].GetComponent<ShipTileManager>();
+        soundManager = SoundManager.Instance;
+    }
+
+    ShipTile GetRandomTile(List<ShipTile> availableTiles)
+    {
+        int index = Random.Range(0, availableTiles.Count);
+        return availableTiles[index];
+    }
+
+    System.Collections.IEnumerator rain = null;
+    public override void StartEvent()
+    {
+        if (rain == null)
+        {
+            eventActive = true;
+            rain = RainFireBaby();
+            StartCoroutine(RainFireBaby());
+        }
+    }
+
+    public override void StopEvent()
+    {
+        if (rain != null)
+        {
+            eventActive = false;
+            rain = null;
+            StopCoroutine(RainFireBaby());
+        }
+    }
+
+    public bool ActivatePostWithError = true;
+    public bool ActivatePostPersistent;
+    PostProcessingProfile PP2;
+
+    private float originalVignette;
+    private float originalAberation;
+
+    public float vignetteIntensity=.1f;
+    public float aberationIntensity = .75f;
+
+    void Awake()
+    {
+        PP2 = Instantiate(Camera.main.GetComponent<PostProcessingBehaviour>().profile);
+        originalAberation = Camera.main.GetComponent<PostProcessingBehaviour>().profile.chromaticAberration.settings.intensity;
+        originalVignette = Camera.main.GetComponent<PostProcessingBehaviour>().profile.vignette.settings.intensity;
+    }
+
+    System.Collections.IEnumerator PostProcessError()
+    {
+        int sampling = 1000;
+        float rate = .015f;
+
+        var vignette = PP2.vignette.settings;
+        var chromaticAberation = PP2.chromaticAberration.settings;
+
+        for (int i = 0; i < sampling; i++)
+        {
+
+            vignette.intensity += vignetteIntensity / sampling;
+            
+            chromaticAberation.intensity += aberationIntensity / sampling;
+            PP2.chromaticAberration.settings = chromaticAberation;
+            PP2.vignette.settings = vignette;
+            Camera.main.GetComponent<PostProcessingBehaviour>().profile = PP2;
+
+            yield return new WaitForSeconds(rate);
+        }
+    }
+
+    System.Collections.IEnumerator PostProcessPersistent()
+    {
+        int sampling = 1000;
+        float rate = .015f;
+
+        var vignette = PP2.vignette.settings;
+        var chromaticAberation = PP2.chromaticAberration.settings;
+
+        for (int i = 0; i < sampling; i++)
+        {
+
+            vignette.intensity += vignetteIntensity / sampling;
+
+            chromaticAberation.intensity += aberationIntensity / sampling;
+            PP2.chromaticAberration.settings = chromaticAberation;
+            PP2.vignette.settings = vignette;
+            Camera.main.GetComponent<PostProcessingBehaviour>().profile.vignette.settings = PP2.vignette.settings;
+            Camera.main.GetComponent<PostProcessingBehaviour>().profile.chromaticAberration.settings = PP2.chromaticAberration.settings;
+            yield return new WaitForSeconds(rate);
+        }
+    }
+
+    System.Collections.IEnumerator RainFireBaby()
+    {
+        if (ActivatePostWithError)
+        {
+            StartCoroutine(PostProcessError());
+        }
+        else if (ActivatePostPersistent)
+        {
+            StartCoroutine(PostProcessPersistent());
+        }
+        GameObject dragons_aux =Instantiate (dragons);
+        StartCoroutine(SetWaterColor());
+        while (eventActive)
+        {
+
+            int fireRate = Random.Range(minFireRate, maxFireRate + 1);
+            for (int i = 0; i < fireRate; i++)
+            {
+
+                availableTilesA = tileManagerA.GetAreaOfEffect(0, 0, false, AreaTypes.All);
+                availableTilesB = tileManagerB.GetAreaOfEffect(0, 0, false, AreaTypes.All);
+
+                if (availableTilesA.Count != 0)
+                {
+                    GameObject shipA = GetRandomTile(availableTilesA).gameObject;
+                    Deliver(shipA.transform.position + Vector3.up * spawnHeight, shipA.transform);
+                    Debug.Log("Shot ship A");
+                }
+                if (availableTilesB.Count != 0)
+                {
+                    GameObject shipB = GetRandomTile(availableTilesB).gameObject;
+                    Deliver(shipB.transform.position + Vector3.up * spawnHeight, shipB.transform);
+                    Debug.Log("Shot ship B");
+                }
+            }
+            yield return new WaitForSeconds(timeBetweenShots);
+        }
+        DestroyObject(dragons_aux);
+        StartCoroutine(UnsetWaterColor());
+    }
+
+    void Deliver(Vector3 spawnPosition, Transform target)
+    {
+        Projectile projectile = Instantiate(ammo.projectile, spawnPosition, Quaternion.identity);
+        projectile.SetEffect(ammo.effect);
+        projectile.SetTarget(target.gameObject);
+    }
+}
