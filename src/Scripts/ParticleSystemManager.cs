@@ -43,7 +43,7 @@ public class ParticleSystemManager : MonoBehaviour
 
 	public ParticleSystem MakeParticles(ParticleType type, Transform spawnPoint, float time = 0.0f)
 	{
-		if (type == ParticleType.NONE)
+		if (type == ParticleType.none)
 		{
 			return null;
 		}
@@ -57,7 +57,7 @@ public class ParticleSystemManager : MonoBehaviour
 	}
 	public ParticleSystem MakeParticles(ParticleType type, Transform spawnPoint, Vector3 offset, float time = 0.0f)
 	{
-		if (type == ParticleType.NONE)
+		if (type == ParticleType.none)
 		{
 			return null;
 		}
@@ -72,7 +72,7 @@ public class ParticleSystemManager : MonoBehaviour
 
 	public ParticleSystem MakeParticles(ParticleType type, Vector3 position, Quaternion rotation, float time = 0.0f)
 	{
-		if (type == ParticleType.NONE)
+		if (type == ParticleType.none)
 		{
 			return null;
 		}
@@ -87,7 +87,7 @@ public class ParticleSystemManager : MonoBehaviour
 
 	public ParticleSystem MakeParticles(ParticleType type, Transform spawnPoint, Vector3 offset, Quaternion rotation, float time = 0.0f)
 	{
-		if (type == ParticleType.NONE)
+		if (type == ParticleType.none)
 		{
 			return null;
 		}
@@ -102,7 +102,7 @@ public class ParticleSystemManager : MonoBehaviour
 
 	public ParticleSystem MakeParticles(ParticleType type, Transform spawnPoint, Quaternion rotation, float time = 0.0f)
 	{
-		if (type == ParticleType.NONE)
+		if (type == ParticleType.none)
 		{
 			return null;
 		}

@@ -23,7 +23,7 @@ public class TurretScript : MonoBehaviour
 
     IEnumerator TurretShoot(){
         yield return new WaitForSeconds(fireRate);
-        GetComponentInChildren<Transform>().GetComponentInChildren<ProjectileDeliverySystem>().Deliver(ballz.GetComponent<RealItem>().GetItem());
+        GetComponentInChildren<Transform>().GetComponentInChildren<ProjectileDeliverySystem>().Deliver((DeliverableItem)ballz.GetComponent<RealItem>().GetItem());
         fire = false;
     }
 }

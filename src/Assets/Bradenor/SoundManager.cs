@@ -259,7 +259,7 @@ public class SoundManager : MonoBehaviour
         // Update background music
         if (audioSourceMusic.isPlaying == false && applicationHasFocus)
         {
-            currentBackgroundIndex = (currentBackgroundIndex + 1) % clips[ConvertFromGameState(gameState)].clipsBackground.Capacity;
+            currentBackgroundIndex = (currentBackgroundIndex + 1) % clips[ConvertFromGameState(gameState)].clipsBackground.Count;
 
             audioSourceMusic.clip = clips[ConvertFromGameState(gameState)].clipsBackground[perm[ConvertFromGameState(gameState)].val[currentBackgroundIndex]];
             audioSourceMusic.volume = volumeRemember;
@@ -356,7 +356,7 @@ public class SoundManager : MonoBehaviour
         return null;
     }
 
-    public AudioSource PlaySoundAtGameObject(string soundName, GameObject targetGameObject, bool isLoop)
+    public AudioSource PlaySoundAtGameObject(string soundName, GameObject targetGameObject, bool isLoop = false)
     {
         return PlaySoundAtGameObject(soundName, targetGameObject, isLoop, 1.0f);
     }
@@ -366,7 +366,7 @@ public class SoundManager : MonoBehaviour
         return PlaySoundAtGameObject(soundName, targetGameObject, false, relativeVolume);
     }
 
-    public void StopSoundAtAudioSource(AudioSource audioSource, float timeFadeOut)
+    public void StopSoundAtAudioSource(AudioSource audioSource, float timeFadeOut = 0f)
     {
         StartCoroutine(FadeOutAndStop(audioSource, timeFadeOut, audioSource.volume, true));
     }

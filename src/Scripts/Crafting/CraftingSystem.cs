@@ -116,7 +116,7 @@ public class CraftingSystem : MonoBehaviour
         foreach (var recipe in availableRecipes)
         {
             bool found = true;
-            for (int i = 0; i < recipe.ingredients.Capacity; i++)
+            for (int i = 0; i < recipe.ingredients.Count; i++)
             {
                 if (!ingredients.TryGetValue(recipe.ingredients[i], out value) || value != recipe.quantities[i])
                 {
@@ -147,7 +147,7 @@ public class CraftingSystem : MonoBehaviour
         foreach (var recipe in availableRecipes)
         {
             bool found = true;
-            for (int i = 0; i < recipe.ingredients.Capacity; i++)
+            for (int i = 0; i < recipe.ingredients.Count; i++)
             {
                 if (!ingredients.TryGetValue(recipe.ingredients[i], out value) || value != recipe.quantities[i])
                 {

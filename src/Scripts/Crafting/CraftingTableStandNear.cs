@@ -200,7 +200,7 @@ public class CraftingTableStandNear : Interactable
         if (progress >= spawnTime)
         {
             ResetHints();
-            GameManager.Instance.teamScore[shipIndex][(int)Score.ScoreCategories.Crafting] += forgeCraftingScore;
+            GameManager.Instance.teamScore[shipIndex][(int)GameManager.ScoreType.forge] += forgeCraftingScore;
 
             StopSound();
             progress = 0;

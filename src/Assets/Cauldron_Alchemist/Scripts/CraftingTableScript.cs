@@ -154,7 +154,7 @@ public class CraftingTableScript : Interactable
             progress += craftingSpeedModifier * playerController.craftingSpeed;
             if (progress >= spawnTime)
             {
-                GameManager.Instance.teamScore[shipIndex][(int)Score.ScoreCategories.Crafting] += 300;
+                GameManager.Instance.teamScore[shipIndex][(int)GameManager.ScoreType.forge] += 300;
                 progress = 0;
                 currentIngredients = 0;
                 ownedItem = craftingSystem.Craft();

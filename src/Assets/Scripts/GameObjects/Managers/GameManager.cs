@@ -37,6 +37,12 @@ public class GameManager : MonoBehaviour
         victoryscene,
         tutorialscene
     };
+    public enum ScoreType
+    {
+        damage,
+        forge,
+        repair
+    };
     public GameState previousGS = GameState.gamescene;
     public GameState currentGS = GameState.gamescene;
     public GameState nextGS;

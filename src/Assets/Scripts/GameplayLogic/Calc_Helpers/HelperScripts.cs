@@ -15,6 +15,7 @@ public enum AreaTypes
     SquareFull,
     CrossOnSteroids,
     ThreeRows,
+    NONE,
 }
 
 public enum Damage
@@ -68,7 +69,8 @@ public enum ParticleType
     mermaid,
     forgeOverheat,
     ghostParticles,
-    slimePlayerParticles
+    slimePlayerParticles,
+    buffEffect
 }
 
 public enum PlayerStatus
@@ -121,5 +123,7 @@ public enum Tiles
     Barrel,
     BarrelBroken,
     Drunken,
-    Cannon
+    Cannon,
+    Default,
+    Empty
 }

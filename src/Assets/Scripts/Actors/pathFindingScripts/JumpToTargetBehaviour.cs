@@ -1,0 +1,8 @@
+public class JumpToTargetBehaviour : TargetFollower
+{
+    public override void Reset()
+    {
+        base.Reset();
+        IsStopped = false;
+    }
+}

@@ -1,0 +1,4 @@
+public static class ButtonType
+{
+    public const int SQUARE = 1;
+}
