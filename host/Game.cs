@@ -18,6 +18,7 @@ namespace HappyHarbor
             Engine.RegisterScene("VictoryMenu", VictoryScene.Build);
             Engine.RegisterScene("Tutorial", TutorialScene.Build);
             Assets.RegisterResources();
+            Items.Create();
             Engine.LoadFirstScene("MainMenu");
             Engine.Run(0.1f);
         }
@@ -49,10 +50,22 @@ namespace HappyHarbor
 
         static T Find<T>(string path) where T : Component
         {
-            GameObject go = GameObject.Find(path);
+            GameObject go = Locate(path);
             T c = go == null ? null : go.GetComponent<T>();
             if (c == null) Engine.Print("no active " + typeof(T).Name + " at " + path);
             return c;
+        }
+
+        /// <summary>PATH, or PATH#N: the Nth active object of that name beside it (copies of one prefab share a name).</summary>
+        static GameObject Locate(string path)
+        {
+            int hash = path.LastIndexOf('#');
+            GameObject first = GameObject.Find(hash < 0 ? path : path.Substring(0, hash));
+            if (hash < 0 || first == null || first.transform.parent == null) return first;
+            int n = int.Parse(path.Substring(hash + 1));
+            foreach (Transform t in first.transform.parent)
+                if (t.name == first.name && t.gameObject.activeInHierarchy && --n == 0) return t.gameObject;
+            return null;
         }
 
         static void Set(string path, string value)

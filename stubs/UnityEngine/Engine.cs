@@ -265,7 +265,7 @@ namespace UnityEngine
         internal static void LoadScene(string name)
         {
             if (!scenes.TryGetValue(name, out Action build)) throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
-            foreach (GameObject root in objects.Where(g => !g.destroyed && g.transform.parent == null && !g.kept).ToList())
+            foreach (GameObject root in objects.Where(g => !g.destroyed && g.transform.parent == null && !g.kept && !g.template).ToList())
                 DestroyTree(root);
             ProcessDestroys();
             activeScene = new Scene(name, sceneOrder.IndexOf(name));

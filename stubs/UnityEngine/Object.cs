@@ -139,6 +139,7 @@ namespace UnityEngine
                 foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             Component c = (Component)Activator.CreateInstance(type);
+            Cloner.FillSerialized(c, 0);
             AttachComponent(c);
             Engine.Added(c);
             return c;
@@ -160,17 +161,15 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            if (name.Contains("/"))
-            {
-                string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (GameObject root in Engine.LiveObjects().Where(g => g.transform.parent == null && g.name == parts[0]))
-                {
-                    Transform t = root.transform.Find(parts[1]);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
-            return Engine.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            string[] parts = name.Split('/');
+            bool rooted = name.StartsWith("/");
+            return Engine.LiveObjects().FirstOrDefault(g => g.activeInHierarchy && Matches(g.transform, parts, parts.Length - 1, rooted));
+        }
+        // A path "A/B" names a B whose parent is an A; "/A/B" starts at a root.
+        static bool Matches(Transform t, string[] parts, int i, bool rooted)
+        {
+            if (i < 0 || parts[i] == "") return !rooted || t == null;
+            return t != null && t.name == parts[i] && Matches(t.parentTransform, parts, i - 1, rooted);
         }
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return Engine.LiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
@@ -246,6 +245,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type);
+            Cloner.FillSerialized(so, 0);
             so.name = "";
             Engine.Call(so, "Awake", null, false);
             Engine.Call(so, "OnEnable", null, false);
@@ -359,7 +359,7 @@ namespace UnityEngine
                 map[c] = copy;
             }
             foreach (Transform child in src.transform.children)
-                if (!child.destroyed) CopyTree(child.gameObject, map, made);
+                if (!child.destroyed) CopyTree(child.gameObject, map, made).transform.parentTransform = dst.transform;
             return dst;
         }
 
@@ -394,6 +394,25 @@ namespace UnityEngine
             if (t.IsArray) return Serializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
             return t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t);
+        }
+
+        // What Unity's serializer gives a new component or asset: serialized strings, lists, arrays and [Serializable] classes are never null.
+        public static void FillSerialized(object obj, int depth)
+        {
+            foreach (FieldInfo f in Fields(obj.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.DeclaringType.Assembly == engineAssembly || f.GetValue(obj) != null || depth > 7) continue;
+                if (t == typeof(string)) f.SetValue(obj, "");
+                else if (t.IsArray) f.SetValue(obj, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(t));
+                else if (t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsSerializable && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    object value = Activator.CreateInstance(t);
+                    FillSerialized(value, depth + 1);
+                    f.SetValue(obj, value);
+                }
+            }
         }
 
         static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth)

@@ -219,7 +219,7 @@ namespace UnityEngine
                     Rigidbody bb = bodyOf[b];
                     if (a == b || bb == ba || ignored.Contains((a, b)) || !a.Active || !b.Active) continue;
                     Bounds A = a.bounds, B = b.bounds;
-                    if (!Touches(A, B, 0.01f)) continue;
+                    if (!Touches(A, B, ContactOffset)) continue;
                     bool otherDynamic = bb != null && !bb.isKinematic;
                     Vector3 push = Penetration(A, B);
                     if (otherDynamic) push *= 0.5f;
@@ -284,7 +284,8 @@ namespace UnityEngine
                 && Math.Abs(a.center.y - b.center.y) < a.extents.y + b.extents.y + slack
                 && Math.Abs(a.center.z - b.center.z) < a.extents.z + b.extents.z + slack;
         }
-        // The smallest move of a that takes it out of b.
+        const float ContactOffset = 0.01f, StepOffset = 0.05f;
+        // The smallest move of a that takes it out of b; a body standing on b's top is lifted rather than stopped at a seam.
         static Vector3 Penetration(Bounds a, Bounds b)
         {
             Vector3 d = a.center - b.center;
@@ -292,7 +293,7 @@ namespace UnityEngine
             float py = a.extents.y + b.extents.y - Math.Abs(d.y);
             float pz = a.extents.z + b.extents.z - Math.Abs(d.z);
             if (px <= 0 || py <= 0 || pz <= 0) return Vector3.zero;
-            if (py <= px && py <= pz) return new Vector3(0, d.y >= 0 ? py : -py, 0);
+            if (py <= px && py <= pz || d.y > 0 && py < StepOffset) return new Vector3(0, d.y >= 0 ? py : -py, 0);
             if (px <= pz) return new Vector3(d.x >= 0 ? px : -px, 0, 0);
             return new Vector3(0, 0, d.z >= 0 ? pz : -pz);
         }
@@ -301,7 +302,7 @@ namespace UnityEngine
         {
             if (a.IsSphere) return SphereHits(b, a.bounds.center, a.WorldRadius);
             if (b.IsSphere) return SphereHits(a, b.bounds.center, b.WorldRadius);
-            return Touches(a.bounds, b.bounds, 0f);
+            return Touches(a.bounds, b.bounds, ContactOffset);
         }
         static bool SphereHits(Collider c, Vector3 center, float radius)
         {

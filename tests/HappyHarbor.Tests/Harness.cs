@@ -16,6 +16,7 @@ namespace HappyHarbor.Tests
         {
             Engine.Out = output;
             UnityEngine.Random.InitState(1);
+            File.Delete("Settings.txt");
             Game.Boot();
         }
 
