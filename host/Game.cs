@@ -17,8 +17,7 @@ namespace HappyHarbor
             Engine.RegisterScene("artScene", MatchScene.Build);
             Engine.RegisterScene("VictoryMenu", VictoryScene.Build);
             Engine.RegisterScene("Tutorial", TutorialScene.Build);
-            Assets.RegisterResources();
-            Items.Create();
+            Engine.Author(() => { Assets.RegisterResources(); Items.Create(); });
             Engine.LoadFirstScene("MainMenu");
             Engine.Run(0.1f);
         }

@@ -28,6 +28,16 @@ namespace UnityEngine
         internal static AsyncOperation pendingLoad;
         internal static Scene activeScene;
         static bool loading;
+        internal static bool authoring { get { return loading || authoringAssets; } }
+        static bool authoringAssets;
+
+        /// <summary>Makes the project's assets and resources, as the editor made them (serialized fields filled).</summary>
+        public static void Author(Action make)
+        {
+            authoringAssets = true;
+            try { make(); }
+            finally { authoringAssets = false; }
+        }
         static float fixedAccumulator;
 
         class Invocation { public MonoBehaviour Owner; public string Method; public float At, Repeat; }
@@ -65,14 +75,15 @@ namespace UnityEngine
         static bool Live(Component c) { return !c.destroyed && c.owner != null && !c.owner.IsTemplate; }
 
         // ---- messages ----
-        static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<string, Dictionary<Type, MethodInfo>> methodCache = new Dictionary<string, Dictionary<Type, MethodInfo>>();
         internal static MethodInfo FindMethod(Type type, string name)
         {
-            if (methodCache.TryGetValue((type, name), out MethodInfo m)) return m;
+            if (!methodCache.TryGetValue(name, out var byType)) methodCache[name] = byType = new Dictionary<Type, MethodInfo>();
+            if (byType.TryGetValue(type, out MethodInfo m)) return m;
             for (Type t = type; t != null && m == null; t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(x => x.Name == name && !x.IsGenericMethodDefinition);
-            return methodCache[(type, name)] = m;
+            return byType[type] = m;
         }
         internal static object Call(object target, string name, object[] args, bool coroutine)
         {
@@ -164,23 +175,24 @@ namespace UnityEngine
         public static void Step()
         {
             Time.BeginFrame();
-            foreach (Component c in AllComponents())
-                if (c.awoken && !c.started && Enabled(c) && c.owner.activeInHierarchy && Live(c)) { c.started = true; Call(c, "Start", null, true); }
+            List<Component> all = AllComponents();
+            foreach (Component c in all)
+                if (c.awoken && !c.started && Enabled(c) && Live(c) && c.owner.activeInHierarchy) { c.started = true; Call(c, "Start", null, true); }
 
             fixedAccumulator += FrameTime * Time.timeScale;
             while (Time.timeScale > 0 && fixedAccumulator >= Time.fixedDeltaTime - 1e-5f)
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Time.inFixed = true;
-                Broadcast("FixedUpdate");
+                Broadcast(all, "FixedUpdate");
                 Physics.Step(Time.fixedDeltaTime);
                 Time.inFixed = false;
                 RunCoroutines(Phase.Fixed);
             }
-            Broadcast("Update");
+            Broadcast(all, "Update");
             RunCoroutines(Phase.Update);
             RunInvocations();
-            Broadcast("LateUpdate");
+            Broadcast(all, "LateUpdate");
             RunCoroutines(Phase.EndOfFrame);
             foreach (var td in timedDestroys.Where(d => Time.time >= d.at).ToList()) { timedDestroys.Remove(td); destroyQueue.Add(td.obj); }
             ProcessDestroys();
@@ -191,14 +203,14 @@ namespace UnityEngine
         static List<Component> AllComponents()
         {
             var list = new List<Component>();
-            foreach (GameObject g in objects.ToList())
+            foreach (GameObject g in objects)
                 if (!g.destroyed && !g.IsTemplate) list.AddRange(g.components);
             return list;
         }
-        static void Broadcast(string message)
+        static void Broadcast(List<Component> all, string message)
         {
-            foreach (Component c in AllComponents())
-                if (c.started && Live(c) && Enabled(c) && c.owner.activeInHierarchy && FindMethod(c.GetType(), message) != null)
+            foreach (Component c in all)
+                if (c.started && FindMethod(c.GetType(), message) != null && Live(c) && Enabled(c) && c.owner.activeInHierarchy)
                     Call(c, message, null, false);
         }
 

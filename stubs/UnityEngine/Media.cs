@@ -111,11 +111,14 @@ namespace UnityEngine
         public float fieldOfView = 60f;
 
         // The first active, enabled camera tagged "MainCamera".
+        [NonSerialized] static Camera cachedMain;
         public static Camera main
         {
             get
             {
-                return FindObjectsOfType<Camera>().FirstOrDefault(c =>
+                if (cachedMain != null && cachedMain.isActiveAndEnabled && !cachedMain.gameObject.IsTemplate && cachedMain.CompareTag("MainCamera"))
+                    return cachedMain;
+                return cachedMain = FindObjectsOfType<Camera>().FirstOrDefault(c =>
                     c.isActiveAndEnabled && !c.gameObject.IsTemplate && c.CompareTag("MainCamera"));
             }
         }

@@ -139,16 +139,24 @@ namespace UnityEngine
                 foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             Component c = (Component)Activator.CreateInstance(type);
-            Cloner.FillSerialized(c, 0);
+            if (Engine.authoring || IsTemplate) Cloner.FillSerialized(c, 0);
             AttachComponent(c);
             Engine.Added(c);
             return c;
         }
 
-        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+        public T GetComponent<T>()
+        {
+            foreach (Component c in components) if (c is T found && !c.destroyed) return found;
+            return default(T);
+        }
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
         public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
-        public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
+        public T[] GetComponents<T>() { var list = new List<T>(); AddComponents(list); return list.ToArray(); }
+        internal void AddComponents<T>(List<T> list)
+        {
+            foreach (Component c in components) if (c is T found && !c.destroyed) list.Add(found);
+        }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return transform.FindInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.FindAllInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return transform.FindInParent<T>(); }
@@ -245,7 +253,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type);
-            Cloner.FillSerialized(so, 0);
+            if (Engine.authoring) Cloner.FillSerialized(so, 0);
             so.name = "";
             Engine.Call(so, "Awake", null, false);
             Engine.Call(so, "OnEnable", null, false);
@@ -396,7 +404,7 @@ namespace UnityEngine
             return t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t);
         }
 
-        // What Unity's serializer gives a new component or asset: serialized strings, lists, arrays and [Serializable] classes are never null.
+        // What Unity's serializer gives a component or asset made in the editor (a scene's, a prefab's, a project asset): serialized strings, lists, arrays and [Serializable] classes are never null.
         public static void FillSerialized(object obj, int depth)
         {
             foreach (FieldInfo f in Fields(obj.GetType()))

@@ -183,14 +183,29 @@ namespace UnityEngine
 
         static List<Collider> AllColliders()
         {
-            return Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider>().Where(c => c.Active).ToList();
+            var list = new List<Collider>();
+            foreach (GameObject g in Engine.LiveObjects())
+                if (g.activeInHierarchy)
+                    foreach (Component c in g.components)
+                        if (c is Collider col && col.enabled && !col.destroyed) list.Add(col);
+            return list;
         }
 
         internal static void Step(float dt)
         {
-            List<Collider> colliders = AllColliders();
-            var bodyOf = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
-            List<Rigidbody> bodies = bodyOf.Values.Where(b => b != null && b.Active).Distinct().ToList();
+            // A body moves under gravity and its velocity whether or not its colliders are on, as in Unity.
+            var colliders = new List<Collider>();
+            var bodies = new List<Rigidbody>();
+            foreach (GameObject g in Engine.LiveObjects())
+                if (g.activeInHierarchy)
+                    foreach (Component c in g.components)
+                    {
+                        if (c.destroyed) continue;
+                        if (c is Collider col && col.enabled) colliders.Add(col);
+                        else if (c is Rigidbody body) bodies.Add(body);
+                    }
+            var bodyOf = new Dictionary<Collider, Rigidbody>();
+            foreach (Collider c in colliders) bodyOf[c] = c.attachedRigidbody;
 
             foreach (Rigidbody b in bodies.Where(b => !b.isKinematic))
             {
@@ -207,6 +222,9 @@ namespace UnityEngine
                 b.transform.position += v * dt;
             }
 
+            // Each collider's shape, computed once a step; a moving body's shapes again after it was pushed.
+            var shapes = new Dictionary<Collider, Shape>();
+            foreach (Collider c in colliders) shapes[c] = new Shape(c, bodyOf[c]);
             var touching = new HashSet<(Collider, Collider)>();
             var collisionInfo = new Dictionary<(Collider, Collider), Collision>();
             var solids = colliders.Where(c => !c.isTrigger).ToList();
@@ -218,7 +236,7 @@ namespace UnityEngine
                 {
                     Rigidbody bb = bodyOf[b];
                     if (a == b || bb == ba || ignored.Contains((a, b)) || !a.Active || !b.Active) continue;
-                    Bounds A = a.bounds, B = b.bounds;
+                    Bounds A = a.bounds, B = bb != null && !bb.isKinematic ? b.bounds : shapes[b].Box;
                     if (!Touches(A, B, ContactOffset)) continue;
                     bool otherDynamic = bb != null && !bb.isKinematic;
                     Vector3 push = Penetration(A, B);
@@ -246,22 +264,42 @@ namespace UnityEngine
             }
             contactPairs = touching;
 
-            colliders = AllColliders();
+            foreach (Collider c in colliders)
+                if (bodyOf[c] != null && !bodyOf[c].isKinematic) shapes[c] = new Shape(c, bodyOf[c]);
             var current = new HashSet<(Collider, Collider)>();
-            var withBody = colliders.Where(c => c.attachedRigidbody != null).ToList();
-            foreach (Collider a in withBody)
-                foreach (Collider b in colliders)
+            foreach (Shape a in shapes.Values)
+            {
+                if (a.Body == null) continue;
+                foreach (Shape b in shapes.Values)
                 {
-                    if (a == b || !(a.isTrigger || b.isTrigger) || a.attachedRigidbody == b.attachedRigidbody) continue;
-                    var key = Order(a, b);
-                    if (current.Contains(key) || !Overlaps(a, b)) continue;
+                    if (a == b || !(a.Collider.isTrigger || b.Collider.isTrigger) || a.Body == b.Body) continue;
+                    var key = Order(a.Collider, b.Collider);
+                    if (current.Contains(key) || !a.Overlaps(b)) continue;
                     current.Add(key);
                 }
+            }
             foreach (var key in current)
                 Pair(key, triggerPairs.Contains(key) ? "OnTriggerStay" : "OnTriggerEnter");
             foreach (var key in triggerPairs.Where(k => !current.Contains(k)).ToList())
                 if (key.Item1.Active && key.Item2.Active) Pair(key, "OnTriggerExit");
             triggerPairs = current;
+        }
+
+        sealed class Shape
+        {
+            public readonly Collider Collider;
+            public readonly Rigidbody Body;
+            public readonly Bounds Box;
+            readonly bool sphere;
+            readonly float radius;
+            public Shape(Collider c, Rigidbody body) { Collider = c; Body = body; Box = c.bounds; sphere = c.IsSphere; radius = sphere ? c.WorldRadius : 0; }
+            public bool Overlaps(Shape o)
+            {
+                if (sphere && o.sphere) { float r = radius + o.radius; return (Box.center - o.Box.center).sqrMagnitude <= r * r; }
+                if (sphere) return (o.Box.ClosestPoint(Box.center) - Box.center).sqrMagnitude <= radius * radius;
+                if (o.sphere) return o.Overlaps(this);
+                return Touches(Box, o.Box, ContactOffset);
+            }
         }
 
         static (Collider, Collider) Order(Collider a, Collider b) { return a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a); }
@@ -298,12 +336,6 @@ namespace UnityEngine
             return new Vector3(0, 0, d.z >= 0 ? pz : -pz);
         }
 
-        static bool Overlaps(Collider a, Collider b)
-        {
-            if (a.IsSphere) return SphereHits(b, a.bounds.center, a.WorldRadius);
-            if (b.IsSphere) return SphereHits(a, b.bounds.center, b.WorldRadius);
-            return Touches(a.bounds, b.bounds, ContactOffset);
-        }
         static bool SphereHits(Collider c, Vector3 center, float radius)
         {
             if (c.IsSphere) { float r = radius + c.WorldRadius; return (c.bounds.center - center).sqrMagnitude <= r * r; }

@@ -150,8 +150,8 @@ namespace UnityEngine
         void Collect<T>(List<T> list, bool includeInactive)
         {
             if (!includeInactive && !gameObject.selfActive) return;
-            list.AddRange(gameObject.GetComponents<T>());
-            foreach (Transform c in LiveChildren()) c.Collect(list, includeInactive);
+            gameObject.AddComponents(list);
+            foreach (Transform c in children) if (!c.destroyed) c.Collect(list, includeInactive);
         }
         internal T FindInParent<T>()
         {
