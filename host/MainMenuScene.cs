@@ -105,7 +105,8 @@ namespace HappyHarbor
             return toggle;
         }
 
-        static RecipesMenu RecipesPage(GameObject ui, GameObject page)
+        /// <summary>The recipe book (RecipesMenu on the canvas), also the pause menu's recipes page.</summary>
+        public static RecipesMenu RecipesPage(GameObject ui, GameObject page)
         {
             page.AddComponent<RectTransform>();
             GameObject buttons = B.Object("Buttons", page.transform);
