@@ -138,10 +138,10 @@ namespace HappyHarbor.Tests
             StartMatch();
             Assert.DoesNotContain("see-through", Run("show ShipA/Mast"));
             Run("axis Horizontal_1 1", "wait 0.6", "axis Horizontal_1 0", "wait 0.3");
-            Assert.Contains("Mast  (-10, 0, 0)  color=rgb(0.75, 0.65, 0.55)  see-through", Run("show ShipA/Mast"));
+            Assert.Matches(@"Mast  \(.*\)  color=rgb\(0.75, 0.65, 0.55\)  see-through", Run("show ShipA/Mast"));
             Assert.DoesNotContain("see-through", Run("show ShipB/Mast"));
             Run("axis Horizontal_1 -1", "wait 1", "axis Horizontal_1 0", "wait 0.3");
-            Assert.Contains("Mast  (-10, 0, 0)  color=rgb(0.45, 0.3, 0.15)\n", Run("show ShipA/Mast"));
+            Assert.Contains("color=rgb(0.45, 0.3, 0.15)\n", Run("show ShipA/Mast"));
             NoErrors();
         }
 

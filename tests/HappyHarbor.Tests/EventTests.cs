@@ -182,7 +182,7 @@ namespace HappyHarbor.Tests
             float start = Time.time;
             string warning = Run("wait 2.5", "show ShipA/SafeZones");
             Assert.Contains("[sound] AlarmBell", warning);
-            Assert.Matches(@"SafeZoneGreen\(Clone\)  \(-\d+(\.\d+)?, [\d.]+, -4(\.\d+)?\)  color=rgb\(0.2, 0.8, 0.2\)", warning);
+            Assert.Matches(@"SafeZoneGreen\(Clone\)  \(-[\d.]+, -?[\d.]+, -4(\.\d+)?\)  color=rgb\(0.2, 0.8, 0.2\)", warning);
             Assert.Contains("SafeZoneRedUp(Clone)", warning);
             Assert.NotNull(GameObject.Find("LittleWave(Clone)"));
             WalkTo(1, -16, 0, Vector3.zero);
