@@ -65,10 +65,12 @@ namespace HappyHarbor
             floor.isTrigger = true;
             floor.size = new Vector3(14, 1, 14);
 
-            // Still water: FloatShip's bobbing is set by the scene around (its amplitudeX default of 100 throws the ship away).
+            // A gentle bob, as set in the inspector (FloatShip's amplitudeX default of 100 would throw the ship away).
             FloatShip bob = ship.Root.AddComponent<FloatShip>();
             bob.idShip = ship.Index;
-            bob.height = bob.amplitudeX = bob.amplitudeZ = bob.rotateSpeedX = bob.rotateSpeedZ = 0f;
+            bob.height = 0.1f;
+            bob.amplitudeX = bob.amplitudeZ = 0.1f;
+            bob.rotateSpeedX = bob.rotateSpeedZ = 0.5f;
 
             Slider trailing = B.Slider(m.ShipsHealthUi.transform, ship.Index == 0 ? "HealthBarA" : "HealthBarB", 0, 1, 1);
             Slider health = B.Slider(trailing.transform, "HealthShip", 0, 1, 1);

@@ -145,7 +145,7 @@ namespace HappyHarbor.Tests
             Assert.Equal(new[] { 1, 2 }, charmed.Select(p => p.playerTeam));
             PlayerController freed = charmed[0], lost = charmed[1];
             Assert.Contains("ai=WanderBehaviour", Run("show " + lost.transform.parent.name + "/" + lost.name));
-            Vector3 start = lost.transform.position;
+            Vector3 start = lost.transform.localPosition;
 
             int helper = freed.playerNumber == 1 ? 2 : 1;
             for (int i = 0; i < 200 && freed.StatusEffects.Contains(PlayerStatus.Charmed); i++)
@@ -158,7 +158,7 @@ namespace HappyHarbor.Tests
             Stick(helper, Vector3.zero);
             Assert.DoesNotContain(PlayerStatus.Charmed, freed.StatusEffects);
             Assert.False(freed.GetComponent<WanderBehaviour>().enabled);
-            Assert.True(Vector3.Distance(start, lost.transform.position) > 0.5f);
+            Assert.True(Vector3.Distance(start, lost.transform.localPosition) > 0.5f);
 
             Run(Wait(charmedAt + 5.1f - Time.time));
             Assert.True(lost.GetComponent<JumpToTargetBehaviour>().enabled);
@@ -182,7 +182,8 @@ namespace HappyHarbor.Tests
             float start = Time.time;
             string warning = Run("wait 2.5", "show ShipA/SafeZones");
             Assert.Contains("[sound] AlarmBell", warning);
-            Assert.Matches(@"SafeZoneGreen\(Clone\)  \(-[\d.]+, -?[\d.]+, -4(\.\d+)?\)  color=rgb\(0.2, 0.8, 0.2\)", warning);
+            Assert.Matches(@"SafeZoneGreen\(Clone\)  \(-[\d.]+, -?[\d.]+, -[\d.]+\)  color=rgb\(0.2, 0.8, 0.2\)", warning);
+            Assert.Equal(-4f, GameObject.Find("ShipA/SafeZones/SafeZoneGreen(Clone)").transform.position.z - GameObject.Find("ShipA").transform.position.z, 1);
             Assert.Contains("SafeZoneRedUp(Clone)", warning);
             Assert.NotNull(GameObject.Find("LittleWave(Clone)"));
             WalkTo(1, -16, 0, Vector3.zero);
@@ -227,8 +228,11 @@ namespace HappyHarbor.Tests
             WalkTo(1, -8, 0, Vector3.zero);
             WalkTo(1, -8, -2, Vector3.right);
             Assert.Matches(@"active explodes-in=\d", Run("press PickUp_1", "wait 0.2", "press Interact_1", "wait 2.6", "press Interact_1", "show RandomEventManager/Events/HotPotato"));
-            Assert.DoesNotContain("BigBomb", Run(Wait(lit + 15.8f - Time.time)));
-            string blast = Run("wait 0.4");
+            // Its time is up while it flies over the sea between the ships: it blows up once over ship B.
+            string flying = Run(Wait(lit + 15.2f - Time.time), "show HotPotato(Clone)");
+            Assert.DoesNotContain("BigBomb", flying);
+            Assert.Matches(@"HotPotato\(Clone\)  \(-?[0-4](\.\d+)?, [\d.]+, ", flying);
+            string blast = Run("wait 2");
             Assert.Contains("[sound] BigBomb", blast);
             Assert.Equal(1000f, GameObject.Find("ShipA").GetComponent<ShipHealth>().GetHealth());
             Assert.Equal(950f - (75f + 950f * 0.3f), GameObject.Find("ShipB").GetComponent<ShipHealth>().GetHealth());
