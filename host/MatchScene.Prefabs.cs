@@ -157,8 +157,8 @@ namespace HappyHarbor
 
         /// <summary>
         /// A pirate (SpawnCharacters.playerPrefab[model]): body collider and rigidbody, the "pirate" model with its team and
-        /// health materials, the vision trigger in front, the hands (placeholder), the help prompt, the hints and the AI
-        /// behaviours (off).
+        /// health materials, the vision trigger in front, the hands (placeholder), the bucket that its Animator's "Extinguish"
+        /// state shows, the help prompt, the hints and the AI behaviours (off).
         /// </summary>
         public static GameObject PiratePrefab(int model)
         {
@@ -172,6 +172,8 @@ namespace HappyHarbor
                 Transform hands = B.Object("Placeholder", p.transform, new Vector3(0, 1.4f, 0.6f)).transform;
                 GameObject dust = B.Object("DustPoint", p.transform);
                 GameObject effects = B.Object("EffectPoint", p.transform, new Vector3(0, 2.2f, 0));
+                GameObject bucket = B.Inactive("Bucket", p.transform);
+                bucket.transform.localPosition = new Vector3(0, 1f, 0.8f);
 
                 Color healthy = new Color(0.2f, 0.8f, 0.2f), low = new Color(0.8f, 0.1f, 0.1f);
                 MeshRenderer look = body.AddComponent<MeshRenderer>();
@@ -185,7 +187,13 @@ namespace HappyHarbor
                 BoxCollider box = p.AddComponent<BoxCollider>();
                 box.size = new Vector3(0.8f, 1.8f, 0.8f);
                 box.center = new Vector3(0, 0.9f, 0);
-                p.AddComponent<Animator>();
+                AnimationClip extinguish = new AnimationClip("Extinguish", 1f);
+                extinguish.SetActiveCurve("Bucket");
+                RuntimeAnimatorController moves = new RuntimeAnimatorController("Pirate", new AnimationClip("Idle", 1f), extinguish);
+                moves.AddTransition("Idle", "Extinguish", "extinguish", true);
+                moves.AddTransition("Extinguish", "Idle", "extinguish", false);
+                p.AddComponent<Animator>().runtimeAnimatorController = moves;
+                bucket.AddComponent<BucketWater>();
                 PlayerParticles particles = p.AddComponent<PlayerParticles>();
                 particles.particleSpawnPoint = dust;
                 particles.effectSpawnPoint = effects;

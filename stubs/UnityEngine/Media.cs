@@ -293,25 +293,34 @@ namespace UnityEngine
 
     // ---------- animation ----------
 
-    // A named clip with a length in seconds (built by the host; Unity computes it from curves).
+    // A named clip with a length in seconds (built by the host; Unity computes it from curves) and its
+    // "active" curves: child objects (paths from the Animator's object) that are on while it plays.
     public class AnimationClip : Object
     {
         [SerializeField] float clipLength;
+        [SerializeField] List<string> activePaths = new List<string>();
         public AnimationClip(string name, float length) { this.name = name; clipLength = length; }
         public float length { get { return clipLength; } }
+        public void SetActiveCurve(string relativePath) { activePaths.Add(relativePath); }
+        internal IEnumerable<string> ActivePaths { get { return activePaths; } }
     }
 
     // A controller here is its clips, one state per clip named like it, the first the default state,
-    // and the StateMachineBehaviours attached to states.
+    // the StateMachineBehaviours attached to states, and transitions taken when a bool parameter has a value.
     public class RuntimeAnimatorController : Object
     {
         [SerializeField] AnimationClip[] clips;
         [NonSerialized] internal readonly List<KeyValuePair<string, StateMachineBehaviour>> behaviours = new List<KeyValuePair<string, StateMachineBehaviour>>();
+        [NonSerialized] internal readonly List<(string from, string to, string parameter, bool value)> transitions = new List<(string, string, string, bool)>();
         public RuntimeAnimatorController(string name, params AnimationClip[] clips) { this.name = name; this.clips = clips; }
         public AnimationClip[] animationClips { get { return (AnimationClip[])clips.Clone(); } }
         public void AddBehaviour(string stateName, StateMachineBehaviour behaviour)
         {
             behaviours.Add(new KeyValuePair<string, StateMachineBehaviour>(stateName, behaviour));
+        }
+        public void AddTransition(string from, string to, string parameter, bool value)
+        {
+            transitions.Add((from, to, parameter, value));
         }
     }
 
@@ -360,30 +369,55 @@ namespace UnityEngine
             }
         }
 
+        AnimationClip Clip(string name)
+        {
+            return runtimeAnimatorController == null ? null
+                : runtimeAnimatorController.animationClips.FirstOrDefault(c => c != null && c.name == name);
+        }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             string name = CurrentState;
-            AnimationClip clip = runtimeAnimatorController == null ? null
-                : runtimeAnimatorController.animationClips.FirstOrDefault(c => c != null && c.name == name);
+            AnimationClip clip = Clip(name);
             return new AnimatorStateInfo { stateName = name, stateTime = stateTime, stateLength = clip != null ? clip.length : 0f };
         }
 
-        // Leaves the current state (its behaviours get OnStateExit) and enters stateName.
+        // The children that the clip's "active" curves drive, on or off.
+        void SetCurves(AnimationClip clip, bool on)
+        {
+            if (clip == null) return;
+            foreach (string path in clip.ActivePaths)
+            {
+                Transform child = transform.Find(path);
+                if (child != null) child.gameObject.SetActive(on);
+            }
+        }
+
+        // Leaves the current state (its behaviours get OnStateExit, its clip's children go off) and enters stateName.
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
             if (runtimeAnimatorController == null) return;
             if (CurrentState != null)
+            {
                 foreach (var b in runtimeAnimatorController.behaviours.Where(p => p.Key == state).ToList())
                     b.Value.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
+                SetCurves(Clip(state), false);
+            }
             state = stateName;
             stateTime = normalizedTime * GetCurrentAnimatorStateInfo(0).length;
+            SetCurves(Clip(state), true);
             foreach (var b in runtimeAnimatorController.behaviours.Where(p => p.Key == state).ToList())
                 b.Value.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
         }
 
+        // Time in the state, then the first transition out of it whose bool has its value.
         void Update()
         {
-            if (CurrentState != null) stateTime += Time.deltaTime * speed;
+            if (CurrentState == null) return;
+            stateTime += Time.deltaTime * speed;
+            if (runtimeAnimatorController == null) return;
+            foreach (var t in runtimeAnimatorController.transitions)
+                if (t.from == state && GetBool(t.parameter) == t.value) { Play(t.to); break; }
         }
     }
 

@@ -161,6 +161,24 @@ namespace HappyHarbor.Tests
         }
 
         [Fact]
+        public void PuttingOutAFireSwingsTheBucketWhichSplashesAndIsPutAway()
+        {
+            StartMatch();
+            Deck("ShipA").RefreshTile(3, 5, Tiles.Fire);
+            Run("axis Horizontal_1 -1", "wait 0.35", "axis Horizontal_1 0", "wait 0.3");
+            GameObject bucket = InGameManager.Instance.GetPlayer(0).transform.Find("Bucket").gameObject;
+            Assert.Contains("[sound] Splash", Run("press Interact_1"));
+            Assert.Matches(@"waterExtinguishPaticles\(Clone\)  \(.*\)  emitting", Run("wait 0.02", "show"));
+            Assert.True(bucket.activeSelf);
+            Assert.True(Vector3.Distance(bucket.transform.position, GameObject.Find("waterExtinguishPaticles(Clone)").transform.position) < 0.3f);
+            Run("wait 1.1");
+            Assert.False(bucket.activeSelf);
+            Run("wait 4");
+            Assert.Null(GameObject.Find("waterExtinguishPaticles(Clone)"));
+            NoErrors();
+        }
+
+        [Fact]
         public void ACannonsCooldownBarPulsesOnlyOnceLessThanHalfFull()
         {
             StartMatch();

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using HappyHarbor;
 using UnityEngine;
 using Xunit;
@@ -11,9 +13,16 @@ namespace HappyHarbor.Tests
     public abstract class Harness
     {
         readonly StringWriter output = new StringWriter();
+        // The game's static fields as a new start of the program has them (the current layout, singletons...).
+        static readonly (FieldInfo field, object value)[] gameStatics = typeof(GameManager).Assembly.GetTypes()
+            .Where(t => !t.IsGenericTypeDefinition)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly)
+            .Select(f => (f, f.GetValue(null))).ToArray();
 
         protected Harness()
         {
+            foreach (var (field, value) in gameStatics) field.SetValue(null, value);
             Engine.Out = output;
             UnityEngine.Random.InitState(1);
             File.Delete("Settings.txt");

@@ -287,6 +287,7 @@ namespace HappyHarbor.Tests
         [Fact]
         public void ARollingBarrelRollsAfterItsTimeAndKnocksOutThePirateInItsWay()
         {
+            typeof(ShipTileManager).GetField("currentLayout", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, 0);
             StartMatch();
             Assert.Contains("waiting", Run("wait 20", "show ShipA/RollingBarrel(Clone)/Barrel"));
             Assert.DoesNotContain(PlayerStatus.Knockout, Pirate(1).StatusEffects);
