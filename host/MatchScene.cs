@@ -64,7 +64,7 @@ namespace HappyHarbor
 
         // The other issues' parts, each implemented in its own partial file (MatchScene.*.cs), run once the ships,
         // stations and pirates are built and before the tile prefabs are handed to the decks.
-        static partial void CraftingParts(Parts m);   // forge, alchemy tables, consumables, repairs
+        static partial void CraftingParts(Parts match); // forge, alchemy tables, consumables, repairs
         static partial void CombatParts(Parts m);     // cannons, shots, fire, special tiles, ship health
         static partial void EventParts(Parts m);      // random events
         static partial void EnvironmentParts(Parts m); // cheats, the scene around
@@ -114,6 +114,9 @@ namespace HappyHarbor
             MainMenuScene.LoadingScreen(ui);
             m.PanelUi = B.Object("PanelUi", ui);
             m.ShipsHealthUi = B.Object("ShipsHealthUi", ui);
+            TeamsNames names = m.ShipsHealthUi.AddComponent<TeamsNames>();
+            names.leftTeamName = B.Text(m.ShipsHealthUi.transform, "TeamNameA", "").gameObject;
+            names.rightTeamName = B.Text(m.ShipsHealthUi.transform, "TeamNameB", "").gameObject;
             m.RecipesUi = B.Object("RecipesUi", ui);
             m.EventsUi = B.Object("EventsUi", ui);
 

@@ -220,6 +220,10 @@ namespace HappyHarbor.Tests
                 Assert.Contains("LeftTeamName  (0, 0, 0)  text=\"" + left + "\"", shown);
                 Assert.Contains("RightTeamName  (0, 0, 0)  text=\"" + right + "\"", shown);
             }
+            ToTutorialChoice();
+            string hud = Run("click Canvas/TutorialMenu/NoButton", "wait 5.5", "show Canvas/ShipsHealthUi");
+            Assert.Contains("TeamNameA  (0, 0, 0)  text=\"" + GameManager.Instance.leftTeamName + "\"", hud);
+            Assert.Contains("TeamNameB  (0, 0, 0)  text=\"" + GameManager.Instance.rightTeamName + "\"", hud);
         }
     }
 }
