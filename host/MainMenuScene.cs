@@ -148,17 +148,12 @@ namespace HappyHarbor
             return prefab;
         }
 
-        // A product and its two ingredients (or three damage pips).
-        static GameObject RecipeTile(string name)
+        // A product and its two ingredients (or three damage pips), as the recipe book and the drop-downs show them.
+        public static GameObject RecipeTile(string name)
         {
             GameObject prefab = Engine.Prefab(name);
-            Image final = B.Image(prefab.transform, "Final"), first = B.Image(prefab.transform, "Ingredient1"), second = B.Image(prefab.transform, "Ingredient2");
             prefab.AddComponent<RectTransform>();
-            RecipeTileScript tile = prefab.AddComponent<RecipeTileScript>();
-            tile.finalIcon = final;
-            tile.ingIcon1 = first;
-            tile.ingIcon2 = second;
-            return prefab;
+            return Icons(prefab, "Final", "Ingredient1", "Ingredient2");
         }
 
         static GameObject InfoPanel(string name)
@@ -183,12 +178,15 @@ namespace HappyHarbor
 
         static GameObject Tile(Transform parent, string name, string first, string second, string third)
         {
-            GameObject go = B.Object(name, parent);
-            Image a = B.Image(go.transform, first), b = B.Image(go.transform, second), c = B.Image(go.transform, third);
+            return Icons(B.Object(name, parent), first, second, third);
+        }
+
+        static GameObject Icons(GameObject go, string first, string second, string third)
+        {
             RecipeTileScript tile = go.AddComponent<RecipeTileScript>();
-            tile.finalIcon = a;
-            tile.ingIcon1 = b;
-            tile.ingIcon2 = c;
+            tile.finalIcon = B.Image(go.transform, first);
+            tile.ingIcon1 = B.Image(go.transform, second);
+            tile.ingIcon2 = B.Image(go.transform, third);
             return go;
         }
 

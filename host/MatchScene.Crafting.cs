@@ -147,17 +147,7 @@ namespace HappyHarbor
         /// <summary>One line of a recipe drop-down: the product's icon and its two ingredients'.</summary>
         static GameObject RecipeTile()
         {
-            return Once("RecipeTile", () =>
-            {
-                GameObject go = Engine.Prefab("RecipeTile");
-                go.AddComponent<RectTransform>();
-                Image product = B.Image(go.transform, "Product"), first = B.Image(go.transform, "Ingredient1"), second = B.Image(go.transform, "Ingredient2");
-                RecipeTileScript tile = go.AddComponent<RecipeTileScript>();
-                tile.finalIcon = product;
-                tile.ingIcon1 = first;
-                tile.ingIcon2 = second;
-                return go;
-            });
+            return Once("RecipeTile", () => MainMenuScene.RecipeTile("RecipeTile"));
         }
 
         static string Describe(ForgeScript f)
