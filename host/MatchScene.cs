@@ -242,7 +242,7 @@ namespace HappyHarbor
             Table(m, s, "Table2", 4, 4);
             GameObject barrel = Station(s, "Barrel", 4, 2, new Color(0.5f, 0.3f, 0.15f));
             TableScript barrelTable = barrel.AddComponent<TableScript>();
-            ItemShower(barrel, 0.6f);
+            ItemShower(barrel);
             InteractibleUI icon = barrel.AddComponent<InteractibleUI>();
             B.Set(icon, "panelPrefab", IconPanel());
             B.Set(icon, "imagePrefab", IconImage());
@@ -283,18 +283,17 @@ namespace HappyHarbor
         {
             GameObject go = Station(s, name, row, column, new Color(0.6f, 0.5f, 0.35f));
             go.AddComponent<TableScript>();
-            ItemShower(go, 1f);
+            ItemShower(go);
             TableUI icon = go.AddComponent<TableUI>();
             B.Set(icon, "panelPrefab", IconPanel());
             B.Set(icon, "imagePrefab", IconImage());
             B.Set(icon, "emptySlotSprite", Assets.Sprite("EmptySlot"));
         }
 
-        /// <summary>Shows the station's item on it (InteractableItemShower), at the given height.</summary>
-        public static void ItemShower(GameObject station, float height)
+        /// <summary>Shows the station's item on it (InteractableItemShower): the shown copy hangs directly under the station, as HotPotato expects.</summary>
+        public static void ItemShower(GameObject station)
         {
-            Transform spot = B.Object("Placeholder", station.transform, new Vector3(0, height, 0)).transform;
-            B.Set(station.AddComponent<InteractableItemShower>(), "placeholder", spot);
+            B.Set(station.AddComponent<InteractableItemShower>(), "placeholder", station.transform);
         }
 
         /// <summary>SpawnCharacters' spawn points (TeamA/TeamB, Player1/Player2), the respawn points with their bars, the pirate models.</summary>

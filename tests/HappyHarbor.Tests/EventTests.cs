@@ -236,6 +236,9 @@ namespace HappyHarbor.Tests
             Assert.Contains("[sound] BigBomb", blast);
             Assert.Equal(1000f, GameObject.Find("ShipA").GetComponent<ShipHealth>().GetHealth());
             Assert.Equal(950f - (75f + 950f * 0.3f), GameObject.Find("ShipB").GetComponent<ShipHealth>().GetHealth());
+            // Its stop key blows up a potato that lies on the barrel, and the barrel is left empty.
+            Assert.Contains("holds=HotPotatoItem", Run("key N", "wait 3", "show ShipA/Barrel"));
+            Assert.Contains("empty", Run("key B", "wait 0.1", "show ShipA/Barrel"));
             NoErrors();
         }
 

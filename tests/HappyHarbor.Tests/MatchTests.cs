@@ -139,7 +139,7 @@ namespace HappyHarbor.Tests
 
             Run("axis Vertical_1 -1", "wait 0.5", "axis Vertical_1 0", "wait 0.5", "press PickUp_1", "wait 0.1");
             Assert.Null(p.heldObj);
-            Assert.Matches(@"Table1  .*holds=Iron.*\n  Placeholder  .*\n    Iron\(Clone\)", Run("show ShipA/Table1"));
+            Assert.Matches(@"Table1  .*holds=Iron.*\n  Iron\(Clone\)", Run("show ShipA/Table1"));
             Assert.Contains("image=IronIcon", Run("show Canvas/ItemPanel(Clone)"));
             Run("press PickUp_1");
             Assert.Equal("Iron", p.heldObj.itemName);
