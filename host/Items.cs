@@ -46,8 +46,6 @@ namespace HappyHarbor
         public static DeliverableItem DragonFire;
 
         // ---------- other items ----------
-        /// <summary>Lights a cannon whose enabledTorch is on.</summary>
-        public static Item Torch;
         /// <summary>A pirate carried by a teammate (PlayerInteractable.ownedItem); realLook is the pirate.</summary>
         public static Item PlayerItem;
 
@@ -177,7 +175,6 @@ namespace HappyHarbor
             LightningBolt = Shot("LightningBolt", ItemType.Basic, ProjectileType.Explosive, LightningEffect, 10f);
             DragonFire = Shot("DragonFire", ItemType.Basic, ProjectileType.Incendiary, DragonFireEffect, 10f);
 
-            Torch = Plain("Torch", ItemType.Torch);
             PlayerItem = Plain("PlayerItem", ItemType.Basic);
 
             Orange = Eat("Orange", EnergizedEffect);

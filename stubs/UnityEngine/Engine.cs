@@ -19,11 +19,9 @@ namespace UnityEngine
 
         static List<GameObject> objects = new List<GameObject>();
         static List<Coroutine> coroutines = new List<Coroutine>();
-        static List<Invocation> invocations = new List<Invocation>();
         static List<(Object obj, float at)> timedDestroys = new List<(Object, float)>();
         static List<Object> destroyQueue = new List<Object>();
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        internal static readonly List<string> sceneOrder = new List<string>();
         internal static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         internal static AsyncOperation pendingLoad;
         internal static Scene activeScene;
@@ -40,8 +38,6 @@ namespace UnityEngine
         }
         static float fixedAccumulator;
 
-        class Invocation { public MonoBehaviour Owner; public string Method; public float At, Repeat; }
-
         public static void Print(string line) { Out.WriteLine(line); Out.Flush(); }
 
         /// <summary>Forgets every object, scene, resource and input: a fresh engine.</summary>
@@ -49,14 +45,14 @@ namespace UnityEngine
         {
             foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             objects = new List<GameObject>();
-            coroutines.Clear(); invocations.Clear(); timedDestroys.Clear(); destroyQueue.Clear();
-            scenes.Clear(); sceneOrder.Clear(); resources.Clear();
+            coroutines.Clear(); timedDestroys.Clear(); destroyQueue.Clear();
+            scenes.Clear(); resources.Clear();
             pendingLoad = null; activeScene = default(Scene); loading = false; fixedAccumulator = 0;
             QuitRequested = false; Errors.Clear();
             Time.Reset(); Input.Reset(); Physics.Reset(); MediaSettings.Reset(); XInputDotNetPure.GamePad.Reset();
         }
 
-        public static void RegisterScene(string name, Action build) { scenes[name] = build; if (!sceneOrder.Contains(name)) sceneOrder.Add(name); }
+        public static void RegisterScene(string name, Action build) { scenes[name] = build; }
         public static void AddResource(string path, Object obj)
         {
             if (obj is GameObject g) { g.template = true; g.kept = true; }
@@ -191,9 +187,7 @@ namespace UnityEngine
             }
             Broadcast(all, "Update");
             RunCoroutines(Phase.Update);
-            RunInvocations();
             Broadcast(all, "LateUpdate");
-            RunCoroutines(Phase.EndOfFrame);
             foreach (var td in timedDestroys.Where(d => Time.time >= d.at).ToList()) { timedDestroys.Remove(td); destroyQueue.Add(td.obj); }
             ProcessDestroys();
             Input.EndFrame();
@@ -258,7 +252,6 @@ namespace UnityEngine
                 d.destroyed = true;
                 foreach (Component c in d.components) c.destroyed = true;
                 coroutines.RemoveAll(co => co.Owner.owner == d);
-                invocations.RemoveAll(i => i.Owner.owner == d);
             }
             objects.RemoveAll(x => x.destroyed);
         }
@@ -270,7 +263,6 @@ namespace UnityEngine
             c.destroyed = true;
             c.owner.components.Remove(c);
             coroutines.RemoveAll(co => co.Owner == c);
-            invocations.RemoveAll(i => i.Owner == c);
         }
 
         // ---- scenes ----
@@ -280,8 +272,7 @@ namespace UnityEngine
             foreach (GameObject root in objects.Where(g => !g.destroyed && g.transform.parent == null && !g.kept && !g.template).ToList())
                 DestroyTree(root);
             ProcessDestroys();
-            activeScene = new Scene(name, sceneOrder.IndexOf(name));
-            Time.SceneLoaded();
+            activeScene = new Scene(name);
             Print("[scene] " + name);
             int first = objects.Count;
             loading = true;
@@ -302,11 +293,10 @@ namespace UnityEngine
             LoadScene(op.sceneName);
             op.progress = 1f;
             op.isDone = true;
-            op.completedHandlers?.Invoke(op);
         }
 
-        // ---- coroutines and Invoke ----
-        enum Phase { Update, Fixed, EndOfFrame }
+        // ---- coroutines ----
+        enum Phase { Update, Fixed }
         class Wait { public float At = -1, RealAt = -1; public Phase Phase; public int Frame; public Coroutine Inner; public AsyncOperation Op; }
         static readonly Dictionary<Coroutine, Wait> waits = new Dictionary<Coroutine, Wait>();
 
@@ -341,9 +331,8 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { co.Stack.Push(nested); continue; }
                 Wait w = new Wait { Frame = Time.frameCount, Phase = Phase.Update };
                 if (y is WaitForSeconds s) w.At = Time.time + s.Seconds;
-                else if (y is WaitForSecondsRealtime r) w.RealAt = Time.realtimeSinceStartup + r.Seconds;
+                else if (y is WaitForSecondsRealtime r) w.RealAt = Time.unscaledTime + r.Seconds;
                 else if (y is WaitForFixedUpdate) w.Phase = Phase.Fixed;
-                else if (y is WaitForEndOfFrame) w.Phase = Phase.EndOfFrame;
                 else if (y is Coroutine inner) w.Inner = inner;
                 else if (y is AsyncOperation op) w.Op = op;
                 waits[co] = w;
@@ -358,25 +347,10 @@ namespace UnityEngine
                 if (co.Owner.destroyed || !co.Owner.owner.activeInHierarchy) continue;
                 if (phase != Phase.Fixed && w.Frame == Time.frameCount) continue;
                 if (w.At >= 0 && Time.time < w.At - 1e-5f) continue;
-                if (w.RealAt >= 0 && Time.realtimeSinceStartup < w.RealAt - 1e-5f) continue;
+                if (w.RealAt >= 0 && Time.unscaledTime < w.RealAt - 1e-5f) continue;
                 if (w.Inner != null && !w.Inner.Done) continue;
                 if (w.Op != null && !w.Op.isDone) continue;
                 Advance(co);
-            }
-        }
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            invocations.Add(new Invocation { Owner = owner, Method = method, At = Time.time + time, Repeat = repeat });
-        }
-        internal static void CancelInvoke(MonoBehaviour owner, string method) { invocations.RemoveAll(i => i.Owner == owner && (method == null || i.Method == method)); }
-        internal static bool IsInvoking(MonoBehaviour owner, string method) { return invocations.Any(i => i.Owner == owner && i.Method == method); }
-        static void RunInvocations()
-        {
-            foreach (Invocation i in invocations.ToList())
-            {
-                if (Time.time < i.At - 1e-5f || !invocations.Contains(i)) continue;
-                if (i.Repeat > 0) i.At += i.Repeat; else invocations.Remove(i);
-                if (!i.Owner.destroyed && i.Owner.owner.activeInHierarchy) Call(i.Owner, i.Method, null, false);
             }
         }
     }
@@ -385,25 +359,19 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static int frameCount { get; private set; }
         public static float timeScale = 1f;
         public static float fixedDeltaTime = Engine.FrameTime;
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : Engine.FrameTime * timeScale; } }
-        public static float fixedTime { get { return time; } }
         public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         internal static bool inFixed;
-        static float levelLoadTime;
 
         internal static void BeginFrame()
         {
             frameCount++;
             if (frameCount > 1) { time += Engine.FrameTime * timeScale; unscaledTime += Engine.FrameTime; }
         }
-        internal static void SceneLoaded() { levelLoadTime = time; }
-        internal static void Reset() { time = 0; unscaledTime = 0; frameCount = 0; timeScale = 1f; fixedDeltaTime = Engine.FrameTime; inFixed = false; levelLoadTime = 0; }
+        internal static void Reset() { time = 0; unscaledTime = 0; frameCount = 0; timeScale = 1f; fixedDeltaTime = Engine.FrameTime; inFixed = false; }
     }
 
     public static class Input
@@ -424,30 +392,19 @@ namespace UnityEngine
         }
         internal static void Reset() { states.Clear(); axes.Clear(); releaseAfterFrame.Clear(); }
 
-        public static bool GetButton(string name) { return Get(name).Held; }
         public static bool GetButtonDown(string name) { return Get(name).Down == Time.frameCount; }
         public static bool GetButtonUp(string name) { return Get(name).Up == Time.frameCount; }
         public static float GetAxis(string name) { return axes.TryGetValue(name, out float v) ? v : 0f; }
         public static float GetAxisRaw(string name) { float v = GetAxis(name); return v > 0 ? 1f : v < 0 ? -1f : 0f; }
-        public static bool GetKey(KeyCode key) { return GetButton(key.ToString()); }
+        public static bool GetKey(KeyCode key) { return Get(key.ToString()).Held; }
         public static bool GetKeyDown(KeyCode key) { return GetButtonDown(key.ToString()); }
-        public static bool GetKeyUp(KeyCode key) { return GetButtonUp(key.ToString()); }
-        public static bool GetKey(string name) { return GetButton(name); }
-        public static bool GetKeyDown(string name) { return GetButtonDown(name); }
-        public static bool anyKey { get { return states.Values.Any(s => s.Held); } }
-        public static bool anyKeyDown { get { return states.Values.Any(s => s.Down == Time.frameCount); } }
     }
 
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space, Delete,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-        KeypadPeriod, KeypadEnter, KeypadPlus, KeypadMinus,
-        UpArrow, DownArrow, RightArrow, LeftArrow, BackQuote, LeftShift, RightShift, LeftControl, RightControl,
-        F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        JoystickButton0, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton7
+        B, F, M, N, O, P, T, W, Z,
+        Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6,
+        KeypadPeriod, KeypadEnter, BackQuote
     }
 
     public class AsyncOperation : YieldInstruction
@@ -458,28 +415,15 @@ namespace UnityEngine
         public float progress { get; internal set; }
         public bool isDone { get; internal set; }
         public bool allowSceneActivation = true;
-        public event Action<AsyncOperation> completed;
-        internal Action<AsyncOperation> completedHandlers => completed;
     }
 
     public static class Resources
     {
-        public static Object Load(string path) { return Engine.resources.TryGetValue(path, out Object o) ? o : null; }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-        public static Object Load(string path, Type type) { Object o = Load(path); return type.IsInstanceOfType(o) ? o : null; }
+        public static T Load<T>(string path) where T : Object { return Engine.resources.TryGetValue(path, out Object o) ? o as T : null; }
     }
-
-    public enum RuntimePlatform { WindowsPlayer, LinuxPlayer, OSXPlayer, WindowsEditor }
 
     public static class Application
     {
-        public static int targetFrameRate = -1;
-        public static bool runInBackground;
-        public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static string dataPath { get { return Directory.GetCurrentDirectory(); } }
-        public static string persistentDataPath { get { return Directory.GetCurrentDirectory(); } }
         public static void Quit()
         {
             if (Engine.QuitRequested) return;
@@ -491,17 +435,7 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Print("[log] " + message); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { Log(message); }
-        public static void LogWarning(object message, Object context) { Log(message); }
         public static void LogError(object message) { Log(message); }
-        public static void LogError(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogException(Exception exception) { Log(exception.Message); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
     }
 }
 
@@ -510,23 +444,15 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         string sceneName;
-        int index;
-        internal Scene(string name, int buildIndex) { sceneName = name; index = buildIndex; }
+        internal Scene(string name) { sceneName = name; }
         public string name { get { return sceneName; } }
-        public int buildIndex { get { return index; } }
-        public bool IsValid() { return sceneName != null; }
     }
-
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
         public static Scene GetActiveScene() { return Engine.activeScene; }
-        public static int sceneCountInBuildSettings { get { return Engine.sceneOrder.Count; } }
         public static void LoadScene(string sceneName) { Request(sceneName, false); }
-        public static void LoadScene(int sceneBuildIndex) { Request(Engine.sceneOrder[sceneBuildIndex], false); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return Request(sceneName, true); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Request(Engine.sceneOrder[sceneBuildIndex], true); }
         static AsyncOperation Request(string name, bool isAsync)
         {
             if (!Engine.scenes.ContainsKey(name)) throw new ArgumentException("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");

@@ -10,12 +10,10 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     // How a persistent call gets its arguments: the event's own (EventDefined), none (Void),
     // or the one constant stored with the call.
-    public enum PersistentListenerMode { EventDefined, Void, Object, Int, Float, String, Bool }
+    public enum PersistentListenerMode { EventDefined, Void, Bool }
 
     // One listener wired in the inspector: kept with the event, copied by Instantiate.
     [Serializable]
@@ -24,10 +22,6 @@ namespace UnityEngine.Events
         public Object target;
         public string methodName;
         public PersistentListenerMode mode;
-        public Object objectArgument;
-        public int intArgument;
-        public float floatArgument;
-        public string stringArgument;
         public bool boolArgument;
     }
 
@@ -55,14 +49,6 @@ namespace UnityEngine.Events
         /// <summary>What the inspector wires with a constant argument.</summary>
         public void AddPersistentListener(Object target, string methodName, bool argument)
         { AddCall(new PersistentCall { target = target, methodName = methodName, mode = PersistentListenerMode.Bool, boolArgument = argument }); }
-        public void AddPersistentListener(Object target, string methodName, int argument)
-        { AddCall(new PersistentCall { target = target, methodName = methodName, mode = PersistentListenerMode.Int, intArgument = argument }); }
-        public void AddPersistentListener(Object target, string methodName, float argument)
-        { AddCall(new PersistentCall { target = target, methodName = methodName, mode = PersistentListenerMode.Float, floatArgument = argument }); }
-        public void AddPersistentListener(Object target, string methodName, string argument)
-        { AddCall(new PersistentCall { target = target, methodName = methodName, mode = PersistentListenerMode.String, stringArgument = argument }); }
-        public void AddPersistentListener(Object target, string methodName, Object argument)
-        { AddCall(new PersistentCall { target = target, methodName = methodName, mode = PersistentListenerMode.Object, objectArgument = argument }); }
 
         void AddCall(PersistentCall call)
         {
@@ -74,10 +60,7 @@ namespace UnityEngine.Events
             Persistent.Add(call);
         }
 
-        public void RemoveAllListeners() { Runtime.Clear(); }
-
         internal void AddRuntime(Delegate call) { if (call != null) Runtime.Add(call); }
-        internal void RemoveRuntime(Delegate call) { if (call != null) Runtime.RemoveAll(d => d.Equals(call)); }
 
         // Persistent calls first (by reflection), then a snapshot of the runtime ones, as Unity does.
         // Calls whose target object is destroyed are skipped.
@@ -94,10 +77,6 @@ namespace UnityEngine.Events
                 {
                     case PersistentListenerMode.EventDefined: actual = args; break;
                     case PersistentListenerMode.Bool: actual = new object[] { call.boolArgument }; break;
-                    case PersistentListenerMode.Int: actual = new object[] { call.intArgument }; break;
-                    case PersistentListenerMode.Float: actual = new object[] { call.floatArgument }; break;
-                    case PersistentListenerMode.String: actual = new object[] { call.stringArgument }; break;
-                    case PersistentListenerMode.Object: actual = new object[] { call.objectArgument }; break;
                     default: actual = null; break;
                 }
                 m.Invoke(m.IsStatic ? null : call.target, BindingFlags.DoNotWrapExceptions, null, actual, null);
@@ -117,10 +96,6 @@ namespace UnityEngine.Events
             {
                 case PersistentListenerMode.EventDefined: return Find(call.target, call.methodName, ArgumentTypes);
                 case PersistentListenerMode.Bool: return Find(call.target, call.methodName, new[] { typeof(bool) });
-                case PersistentListenerMode.Int: return Find(call.target, call.methodName, new[] { typeof(int) });
-                case PersistentListenerMode.Float: return Find(call.target, call.methodName, new[] { typeof(float) });
-                case PersistentListenerMode.String: return Find(call.target, call.methodName, new[] { typeof(string) });
-                case PersistentListenerMode.Object: return FindObjectMethod(call.target, call.methodName, call.objectArgument);
                 default: return Find(call.target, call.methodName, Type.EmptyTypes);
             }
         }
@@ -143,20 +118,6 @@ namespace UnityEngine.Events
                 }
             return null;
         }
-
-        static MethodInfo FindObjectMethod(Object target, string name, Object argument)
-        {
-            if (ReferenceEquals(target, null)) return null;
-            for (Type t = target.GetType(); t != null && t != typeof(object); t = t.BaseType)
-                foreach (MethodInfo m in t.GetMethods(Any))
-                {
-                    if (m.Name != name || m.IsGenericMethodDefinition) continue;
-                    ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length != 1 || !typeof(Object).IsAssignableFrom(ps[0].ParameterType)) continue;
-                    if (ReferenceEquals(argument, null) || ps[0].ParameterType.IsInstanceOfType(argument)) return m;
-                }
-            return null;
-        }
     }
 
     [Serializable]
@@ -164,7 +125,6 @@ namespace UnityEngine.Events
     {
         internal override Type[] ArgumentTypes { get { return Type.EmptyTypes; } }
         public void AddListener(UnityAction call) { AddRuntime(call); }
-        public void RemoveListener(UnityAction call) { RemoveRuntime(call); }
         public void Invoke()
         {
             foreach (Delegate d in Invoking(null)) ((UnityAction)d)();
@@ -175,8 +135,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         internal override Type[] ArgumentTypes { get { return new[] { typeof(T0) }; } }
-        public void AddListener(UnityAction<T0> call) { AddRuntime(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveRuntime(call); }
         public void Invoke(T0 arg0)
         {
             foreach (Delegate d in Invoking(new object[] { arg0 })) ((UnityAction<T0>)d)(arg0);
@@ -188,34 +146,9 @@ namespace UnityEngine.Events
     {
         internal override Type[] ArgumentTypes { get { return new[] { typeof(T0), typeof(T1) }; } }
         public void AddListener(UnityAction<T0, T1> call) { AddRuntime(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveRuntime(call); }
         public void Invoke(T0 arg0, T1 arg1)
         {
             foreach (Delegate d in Invoking(new object[] { arg0, arg1 })) ((UnityAction<T0, T1>)d)(arg0, arg1);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        internal override Type[] ArgumentTypes { get { return new[] { typeof(T0), typeof(T1), typeof(T2) }; } }
-        public void AddListener(UnityAction<T0, T1, T2> call) { AddRuntime(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveRuntime(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-        {
-            foreach (Delegate d in Invoking(new object[] { arg0, arg1, arg2 })) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-    {
-        internal override Type[] ArgumentTypes { get { return new[] { typeof(T0), typeof(T1), typeof(T2), typeof(T3) }; } }
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) { AddRuntime(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { RemoveRuntime(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
-        {
-            foreach (Delegate d in Invoking(new object[] { arg0, arg1, arg2, arg3 })) ((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3);
         }
     }
 }

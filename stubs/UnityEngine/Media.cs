@@ -28,7 +28,6 @@ namespace UnityEngine
         [NonSerialized] HashSet<string> keywords = new HashSet<string>();
         public Shader shader;
 
-        Material() { }
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
@@ -44,7 +43,6 @@ namespace UnityEngine
         public Color GetColor(string name) { return colors.TryGetValue(name, out Color c) ? c : default(Color); }
         public bool HasProperty(string name) { return colors.ContainsKey(name); }
         public void EnableKeyword(string keyword) { keywords.Add(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
     }
 
     // A named picture with no content.
@@ -108,8 +106,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
-
         // The first active, enabled camera tagged "MainCamera".
         [NonSerialized] static Camera cachedMain;
         public static Camera main
@@ -129,7 +125,7 @@ namespace UnityEngine
             Vector3 d = position - transform.position;
             Vector3 local = Quaternion.Inverse(transform.rotation) * d;
             float w = Screen.width, h = Screen.height;
-            float t = (float)Math.Tan(fieldOfView * 0.5f * Math.PI / 180.0);
+            float t = (float)Math.Tan(60f * 0.5f * Math.PI / 180.0);
             float x = (local.x / (local.z * t * (w / h)) + 1f) * 0.5f * w;
             float y = (local.y / (local.z * t) + 1f) * 0.5f * h;
             return new Vector3(x, y, local.z);
@@ -179,7 +175,7 @@ namespace UnityEngine
 
     // ---------- particles ----------
 
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
+    public enum ParticleSystemSimulationSpace { Local = 0, Custom = 2 }
 
     public class ParticleSystem : Component
     {
@@ -233,13 +229,12 @@ namespace UnityEngine
 
     public struct Resolution
     {
-        public int width, height, refreshRate;
-        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
+        public int width, height;
     }
 
     public static class Screen
     {
-        static readonly Resolution desktop = new Resolution { width = 1920, height = 1080, refreshRate = 60 };
+        static readonly Resolution desktop = new Resolution { width = 1920, height = 1080 };
         static int screenWidth = desktop.width, screenHeight = desktop.height;
         public static int width { get { return screenWidth; } }
         public static int height { get { return screenHeight; } }
@@ -253,7 +248,7 @@ namespace UnityEngine
                 int[,] modes = { { 640, 480 }, { 800, 600 }, { 1024, 768 }, { 1280, 720 }, { 1280, 1024 }, { 1366, 768 }, { 1600, 900 }, { 1920, 1080 } };
                 var list = new Resolution[modes.GetLength(0)];
                 for (int i = 0; i < list.Length; i++)
-                    list[i] = new Resolution { width = modes[i, 0], height = modes[i, 1], refreshRate = 60 };
+                    list[i] = new Resolution { width = modes[i, 0], height = modes[i, 1] };
                 return list;
             }
         }
@@ -261,7 +256,7 @@ namespace UnityEngine
         // In full screen the screen's mode, in a window the desktop's.
         public static Resolution currentResolution
         {
-            get { return fullScreen ? new Resolution { width = width, height = height, refreshRate = desktop.refreshRate } : desktop; }
+            get { return fullScreen ? new Resolution { width = width, height = height } : desktop; }
         }
 
         public static void SetResolution(int width, int height, bool fullscreen)
@@ -283,7 +278,7 @@ namespace UnityEngine
         }
     }
 
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+    public enum CursorLockMode { None = 0, Locked = 1 }
 
     public static class Cursor
     {
@@ -326,35 +321,27 @@ namespace UnityEngine
 
     public class StateMachineBehaviour : ScriptableObject
     {
-        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     public struct AnimatorStateInfo
     {
-        internal string stateName;
-        internal float stateTime, stateLength;
+        internal float stateLength;
         public float length { get { return stateLength; } }
-        public float normalizedTime { get { return stateLength > 0 ? stateTime / stateLength : 0f; } }
-        public bool IsName(string name) { return stateName != null && stateName == name; }
     }
 
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-        public float speed = 1f;
         [NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         [NonSerialized] readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         [NonSerialized] string state;
-        [NonSerialized] float stateTime;
 
         // Triggers are bools that stay set until reset, as nothing here consumes them.
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
         public void SetTrigger(string name) { bools[name] = true; }
-        public void ResetTrigger(string name) { bools[name] = false; }
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
 
         string CurrentState
         {
@@ -379,7 +366,7 @@ namespace UnityEngine
         {
             string name = CurrentState;
             AnimationClip clip = Clip(name);
-            return new AnimatorStateInfo { stateName = name, stateTime = stateTime, stateLength = clip != null ? clip.length : 0f };
+            return new AnimatorStateInfo { stateLength = clip != null ? clip.length : 0f };
         }
 
         // The children that the clip's "active" curves drive, on or off.
@@ -394,7 +381,7 @@ namespace UnityEngine
         }
 
         // Leaves the current state (its behaviours get OnStateExit, its clip's children go off) and enters stateName.
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
+        public void Play(string stateName)
         {
             if (runtimeAnimatorController == null) return;
             if (CurrentState != null)
@@ -404,17 +391,13 @@ namespace UnityEngine
                 SetCurves(Clip(state), false);
             }
             state = stateName;
-            stateTime = normalizedTime * GetCurrentAnimatorStateInfo(0).length;
             SetCurves(Clip(state), true);
-            foreach (var b in runtimeAnimatorController.behaviours.Where(p => p.Key == state).ToList())
-                b.Value.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
         }
 
-        // Time in the state, then the first transition out of it whose bool has its value.
+        // The first transition out of the state whose bool has its value.
         void Update()
         {
             if (CurrentState == null) return;
-            stateTime += Time.deltaTime * speed;
             if (runtimeAnimatorController == null) return;
             foreach (var t in runtimeAnimatorController.transitions)
                 if (t.from == state && GetBool(t.parameter) == t.value) { Play(t.to); break; }
@@ -426,15 +409,12 @@ namespace UnityEngine
     // A blank clip: a name and a length.
     public class AudioClip : Object
     {
-        [SerializeField] int sampleCount, channelCount, sampleRate;
+        [SerializeField] int sampleCount, sampleRate;
         AudioClip() { }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, sampleCount = lengthSamples, channelCount = channels, sampleRate = frequency };
+            return new AudioClip { name = name, sampleCount = lengthSamples, sampleRate = frequency };
         }
-        public int samples { get { return sampleCount; } }
-        public int channels { get { return channelCount; } }
-        public int frequency { get { return sampleRate; } }
         public float length { get { return sampleRate > 0 ? (float)sampleCount / sampleRate : 0f; } }
     }
 
@@ -443,7 +423,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool playOnAwake = true;
         public float spatialBlend;
         [SerializeField] float sourceVolume = 1f;
         [NonSerialized] bool playing, paused;
@@ -451,7 +430,6 @@ namespace UnityEngine
 
         public float volume { get { return sourceVolume; } set { sourceVolume = Math.Max(0f, Math.Min(1f, value)); } }
         public bool isPlaying { get { return playing && !paused; } }
-        public float time { get { return position; } }
 
         public void Play()
         {
@@ -465,7 +443,7 @@ namespace UnityEngine
         public void Pause() { if (playing) paused = true; }
         public void UnPause() { paused = false; }
 
-        void OnEnable() { if (playOnAwake && !playing) Play(); }
+        void OnEnable() { if (!playing) Play(); }
         void OnDisable() { Stop(); }
 
         void Update()

@@ -7,14 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-    [Flags]
-    public enum RigidbodyConstraints
-    {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126
-    }
+    public enum QueryTriggerInteraction { UseGlobal, Collide }
 
     public struct LayerMask
     {
@@ -26,11 +19,9 @@ namespace UnityEngine
             names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
         }
         int mask;
-        public int value { get { return mask; } set { mask = value; } }
         public static implicit operator int(LayerMask m) { return m.mask; }
         public static implicit operator LayerMask(int i) { return new LayerMask { mask = i }; }
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;
@@ -43,12 +34,10 @@ namespace UnityEngine
     {
         public Vector3 center, extents;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-        public Vector3 size { get { return extents * 2f; } }
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
         public bool Contains(Vector3 p) { return Math.Abs(p.x - center.x) <= extents.x && Math.Abs(p.y - center.y) <= extents.y && Math.Abs(p.z - center.z) <= extents.z; }
         public Vector3 ClosestPoint(Vector3 p) { return new Vector3(Math.Clamp(p.x, min.x, max.x), Math.Clamp(p.y, min.y, max.y), Math.Clamp(p.z, min.z, max.z)); }
-        public bool Intersects(Bounds b) { return Math.Abs(center.x - b.center.x) <= extents.x + b.extents.x && Math.Abs(center.y - b.center.y) <= extents.y + b.extents.y && Math.Abs(center.z - b.center.z) <= extents.z + b.extents.z; }
     }
 
     public class Collider : Component
@@ -60,12 +49,6 @@ namespace UnityEngine
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
         internal virtual bool IsSphere { get { return false; } }
         internal virtual float WorldRadius { get { return 0; } }
-        public Vector3 ClosestPoint(Vector3 p)
-        {
-            if (!IsSphere) return bounds.ClosestPoint(p);
-            Vector3 d = p - bounds.center;
-            return d.magnitude <= WorldRadius ? p : bounds.center + d.normalized * WorldRadius;
-        }
         internal bool Active { get { return enabledFlag && !destroyed && gameObject.activeInHierarchy && !gameObject.IsTemplate; } }
     }
 
@@ -103,82 +86,42 @@ namespace UnityEngine
     {
         public Vector3 velocity = Vector3.zero;
         public Vector3 angularVelocity = Vector3.zero;
-        public float mass = 1f, drag, angularDrag = 0.05f;
-        public bool useGravity = true, isKinematic, freezeRotation;
-        public RigidbodyConstraints constraints;
+        public bool isKinematic, freezeRotation;
         [NonSerialized] internal Vector3 force;
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
-        public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-        public void AddForce(Vector3 f, ForceMode mode)
-        {
-            if (isKinematic) return;
-            switch (mode)
-            {
-                case ForceMode.Force: force += f / mass; break;
-                case ForceMode.Acceleration: force += f; break;
-                case ForceMode.Impulse: velocity += f / mass; break;
-                default: velocity += f; break;
-            }
-        }
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-        public void AddRelativeForce(Vector3 f, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * f, mode); }
-        public void AddTorque(Vector3 t, ForceMode mode = ForceMode.Force) { if (!isKinematic) angularVelocity += t / mass * (mode == ForceMode.Force ? Time.fixedDeltaTime : 1f); }
-        public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force) { AddTorque(transform.rotation * t, mode); }
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
-        internal bool Active { get { return !destroyed && gameObject.activeInHierarchy && !gameObject.IsTemplate; } }
-    }
-
-    public struct ContactPoint
-    {
-        public Vector3 point, normal;
+        public void AddForce(Vector3 f) { if (!isKinematic) force += f; }
+        public void AddRelativeTorque(Vector3 t) { if (!isKinematic) angularVelocity += transform.rotation * t * Time.fixedDeltaTime; }
     }
 
     public class Collision
     {
         internal Collider other;
-        internal Vector3 relative, contactPoint, contactNormal;
         public Collider collider { get { return other; } }
         public GameObject gameObject { get { return other.gameObject; } }
         public Transform transform { get { return other.transform; } }
-        public Rigidbody rigidbody { get { return other.attachedRigidbody; } }
-        public Vector3 relativeVelocity { get { return relative; } }
-        public ContactPoint[] contacts { get { return new[] { new ContactPoint { point = contactPoint, normal = contactNormal } }; } }
-        public ContactPoint GetContact(int index) { return contacts[index]; }
     }
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
-        public float distance;
+        public Vector3 point;
         public Collider collider;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
     }
 
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-        public static bool queriesHitTriggers = true;
         public const int DefaultRaycastLayers = ~(1 << 2);
         public const int AllLayers = ~0;
         static HashSet<(Collider, Collider)> triggerPairs = new HashSet<(Collider, Collider)>();
         static HashSet<(Collider, Collider)> contactPairs = new HashSet<(Collider, Collider)>();
-        static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
 
         internal static void Reset()
         {
-            gravity = new Vector3(0, -9.81f, 0); queriesHitTriggers = true;
-            triggerPairs.Clear(); contactPairs.Clear(); ignored.Clear();
+            gravity = new Vector3(0, -9.81f, 0);
+            triggerPairs.Clear(); contactPairs.Clear();
             LayerMask.ResetNames();
-        }
-
-        public static void IgnoreCollision(Collider a, Collider b, bool ignore = true)
-        {
-            if (ignore) { ignored.Add((a, b)); ignored.Add((b, a)); } else { ignored.Remove((a, b)); ignored.Remove((b, a)); }
         }
 
         static List<Collider> AllColliders()
@@ -209,24 +152,16 @@ namespace UnityEngine
 
             foreach (Rigidbody b in bodies.Where(b => !b.isKinematic))
             {
-                if (b.useGravity) b.velocity += gravity * dt;
+                b.velocity += gravity * dt;
                 b.velocity += b.force * dt;
                 b.force = Vector3.zero;
-                if (b.drag > 0) b.velocity *= Math.Max(0f, 1f - b.drag * dt);
-                Vector3 v = b.velocity;
-                RigidbodyConstraints k = b.constraints;
-                if ((k & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
-                if ((k & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
-                if ((k & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
-                b.velocity = v;
-                b.transform.position += v * dt;
+                b.transform.position += b.velocity * dt;
             }
 
             // Each collider's shape, computed once a step; a moving body's shapes again after it was pushed.
             var shapes = new Dictionary<Collider, Shape>();
             foreach (Collider c in colliders) shapes[c] = new Shape(c, bodyOf[c]);
             var touching = new HashSet<(Collider, Collider)>();
-            var collisionInfo = new Dictionary<(Collider, Collider), Collision>();
             var solids = colliders.Where(c => !c.isTrigger).ToList();
             foreach (Collider a in solids)
             {
@@ -235,7 +170,7 @@ namespace UnityEngine
                 foreach (Collider b in solids)
                 {
                     Rigidbody bb = bodyOf[b];
-                    if (a == b || bb == ba || ignored.Contains((a, b)) || !a.Active || !b.Active) continue;
+                    if (a == b || bb == ba || !a.Active || !b.Active) continue;
                     Bounds A = a.bounds, B = bb != null && !bb.isKinematic ? b.bounds : shapes[b].Box;
                     if (!Touches(A, B, ContactOffset)) continue;
                     bool otherDynamic = bb != null && !bb.isKinematic;
@@ -248,19 +183,13 @@ namespace UnityEngine
                         float into = Vector3.Dot(ba.velocity, n);
                         if (into < 0) ba.velocity -= n * into;
                     }
-                    var key = Order(a, b);
-                    if (touching.Add(key))
-                    {
-                        Vector3 rel = ba.velocity - (bb == null ? Vector3.zero : bb.velocity);
-                        collisionInfo[key] = new Collision { relative = rel, contactPoint = B.ClosestPoint(A.center), contactNormal = push.normalized };
-                    }
+                    touching.Add(Order(a, b));
                 }
             }
             foreach (var key in touching.Where(k => !contactPairs.Contains(k)).ToList())
             {
-                Collision info = collisionInfo[key];
-                SendPair(key.Item1, "OnCollisionEnter", new Collision { other = key.Item2, relative = info.relative, contactPoint = info.contactPoint, contactNormal = info.contactNormal });
-                SendPair(key.Item2, "OnCollisionEnter", new Collision { other = key.Item1, relative = -info.relative, contactPoint = info.contactPoint, contactNormal = -info.contactNormal });
+                SendPair(key.Item1, "OnCollisionEnter", new Collision { other = key.Item2 });
+                SendPair(key.Item2, "OnCollisionEnter", new Collision { other = key.Item1 });
             }
             contactPairs = touching;
 
@@ -302,7 +231,7 @@ namespace UnityEngine
             }
         }
 
-        static (Collider, Collider) Order(Collider a, Collider b) { return a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a); }
+        static (Collider, Collider) Order(Collider a, Collider b) { return a.id < b.id ? (a, b) : (b, a); }
         static void Pair((Collider a, Collider b) key, string message)
         {
             if (!key.a.Active || !key.b.Active) return;
@@ -342,22 +271,16 @@ namespace UnityEngine
             return (c.bounds.ClosestPoint(center) - center).sqrMagnitude <= radius * radius;
         }
 
-        static bool Hits(Collider c, int layerMask, QueryTriggerInteraction q)
+        static bool Hits(Collider c, int layerMask)
         {
-            if ((layerMask & (1 << c.gameObject.layer)) == 0) return false;
-            if (!c.isTrigger) return true;
-            return q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
+            return (layerMask & (1 << c.gameObject.layer)) != 0;
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return AllColliders().Where(c => Hits(c, layerMask, queryTriggerInteraction) && SphereHits(c, position, radius)).ToArray();
+            return AllColliders().Where(c => Hits(c, layerMask) && SphereHits(c, position, radius)).ToArray();
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(origin, direction, out RaycastHit _, maxDistance, layerMask, queryTriggerInteraction);
-        }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             hitInfo = default(RaycastHit);
@@ -366,30 +289,21 @@ namespace UnityEngine
             bool found = false;
             foreach (Collider c in AllColliders())
             {
-                if (!Hits(c, layerMask, queryTriggerInteraction)) continue;
-                if (RayHit(c, origin, dir, out float t, out Vector3 n) && t <= best)
+                if (!Hits(c, layerMask)) continue;
+                if (RayHit(c, origin, dir, out float t) && t <= best)
                 {
                     best = t; found = true;
-                    hitInfo = new RaycastHit { collider = c, distance = t, point = origin + dir * t, normal = n };
+                    hitInfo = new RaycastHit { collider = c, point = origin + dir * t };
                 }
             }
             return found;
         }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            Vector3 dir = direction.normalized;
-            var hits = new List<RaycastHit>();
-            foreach (Collider c in AllColliders())
-                if (Hits(c, layerMask, queryTriggerInteraction) && RayHit(c, origin, dir, out float t, out Vector3 n) && t <= maxDistance)
-                    hits.Add(new RaycastHit { collider = c, distance = t, point = origin + dir * t, normal = n });
-            return hits.ToArray();
-        }
 
         // Where the ray enters the collider's shape; a ray that starts inside does not hit it (as in Unity).
-        static bool RayHit(Collider c, Vector3 o, Vector3 d, out float t, out Vector3 normal)
+        static bool RayHit(Collider c, Vector3 o, Vector3 d, out float t)
         {
             Bounds b = c.bounds;
-            t = 0; normal = Vector3.zero;
+            t = 0;
             if (c.IsSphere)
             {
                 float r = c.WorldRadius;
@@ -399,12 +313,10 @@ namespace UnityEngine
                 float disc = bb * bb - cc;
                 if (bb > 0 || disc < 0) return false;
                 t = -bb - (float)Math.Sqrt(disc);
-                normal = (o + d * t - b.center).normalized;
                 return true;
             }
             if (b.Contains(o)) return false;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-            int axis = 0;
             float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, mns = { b.min.x, b.min.y, b.min.z }, mxs = { b.max.x, b.max.y, b.max.z };
             for (int i = 0; i < 3; i++)
             {
@@ -412,14 +324,12 @@ namespace UnityEngine
                 if (Math.Abs(di) < 1e-8f) { if (oi < mn || oi > mx) return false; continue; }
                 float t1 = (mn - oi) / di, t2 = (mx - oi) / di;
                 if (t1 > t2) { float s = t1; t1 = t2; t2 = s; }
-                if (t1 > tmin) { tmin = t1; axis = i; }
+                if (t1 > tmin) tmin = t1;
                 tmax = Math.Min(tmax, t2);
                 if (tmin > tmax) return false;
             }
             if (tmin < 0) return false;
             t = tmin;
-            float sign = ds[axis] > 0 ? -1 : 1;
-            normal = axis == 0 ? new Vector3(sign, 0, 0) : axis == 1 ? new Vector3(0, sign, 0) : new Vector3(0, 0, sign);
             return true;
         }
     }

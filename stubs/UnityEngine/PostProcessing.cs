@@ -16,14 +16,7 @@ namespace UnityEngine.PostProcessing
     }
 
     [Serializable]
-    public abstract class PostProcessingModel
-    {
-        [SerializeField] bool m_Enabled;
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-    }
-
-    [Serializable]
-    public class VignetteModel : PostProcessingModel
+    public class VignetteModel
     {
         [Serializable]
         public struct Settings
@@ -37,7 +30,7 @@ namespace UnityEngine.PostProcessing
     }
 
     [Serializable]
-    public class ChromaticAberrationModel : PostProcessingModel
+    public class ChromaticAberrationModel
     {
         [Serializable]
         public struct Settings

@@ -18,10 +18,7 @@ namespace UnityEngine
     [Serializable]
     public class RectOffset
     {
-        [SerializeField] int m_Left, m_Right, m_Top, m_Bottom;
-        public int left { get { return m_Left; } set { m_Left = value; } }
-        public int right { get { return m_Right; } set { m_Right = value; } }
-        public int top { get { return m_Top; } set { m_Top = value; } }
+        [SerializeField] int m_Bottom;
         public int bottom { get { return m_Bottom; } set { m_Bottom = value; } }
     }
 }
@@ -56,7 +53,7 @@ namespace UnityEngine.EventSystems
 
         [SerializeField] GameObject m_FirstSelected;
         [NonSerialized] GameObject m_CurrentSelected;
-        [NonSerialized] bool m_SelectionGuard;
+        [NonSerialized] internal bool m_SelectionGuard;
 
         /// <summary>The first enabled EventSystem, as in Unity (null when there is none).</summary>
         public static EventSystem current
@@ -70,7 +67,6 @@ namespace UnityEngine.EventSystems
 
         public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
-        public bool alreadySelecting { get { return m_SelectionGuard; } }
 
         void OnEnable() { if (!s_EventSystems.Contains(this)) s_EventSystems.Add(this); }
         void OnDisable() { s_EventSystems.Remove(this); }
@@ -149,26 +145,10 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
     {
-        [SerializeField] bool m_Interactable = true;
-
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set
-            {
-                if (m_Interactable == value) return;
-                m_Interactable = value;
-                if (!value && EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject)
-                    EventSystem.current.SetSelectedGameObject(null);
-            }
-        }
-
-        public virtual bool IsInteractable() { return m_Interactable; }
-
         /// <summary>Makes this the selected object of the current EventSystem.</summary>
         public virtual void Select()
         {
-            if (EventSystem.current == null || EventSystem.current.alreadySelecting) return;
+            if (EventSystem.current == null || EventSystem.current.m_SelectionGuard) return;
             EventSystem.current.SetSelectedGameObject(gameObject);
         }
 
@@ -192,10 +172,10 @@ namespace UnityEngine.UI
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
 
-        /// <summary>What a click or the pad's submit does: onClick, if active and interactable.</summary>
+        /// <summary>What a click or the pad's submit does: onClick, if active.</summary>
         public void Press()
         {
-            if (!IsActive() || !IsInteractable()) return;
+            if (!IsActive()) return;
             m_OnClick.Invoke();
         }
     }
@@ -203,25 +183,20 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class Slider : Selectable
     {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-
         [SerializeField] float m_MinValue = 0f;
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] bool m_WholeNumbers = false;
         [SerializeField] protected float m_Value;
-        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public float minValue { get { return m_MinValue; } set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
+        public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
+        public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
 
-        public float minValue { get { return m_MinValue; } set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value, true); } }
-        public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value, true); } }
-
-        /// <summary>Clamped to minValue..maxValue (rounded with wholeNumbers); onValueChanged fires when it changes.</summary>
+        /// <summary>Clamped to minValue..maxValue (rounded with wholeNumbers).</summary>
         public virtual float value
         {
             get { return m_WholeNumbers ? MathF.Round(m_Value) : m_Value; }
-            set { Set(value, true); }
+            set { Set(value); }
         }
 
         float ClampValue(float input)
@@ -230,13 +205,7 @@ namespace UnityEngine.UI
             return m_WholeNumbers ? MathF.Round(v) : v;
         }
 
-        protected virtual void Set(float input, bool sendCallback)
-        {
-            float newValue = ClampValue(input);
-            if (m_Value == newValue) return;
-            m_Value = newValue;
-            if (sendCallback) m_OnValueChanged.Invoke(newValue);
-        }
+        void Set(float input) { m_Value = ClampValue(input); }
     }
 
     [RequireComponent(typeof(RectTransform))]

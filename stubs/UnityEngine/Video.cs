@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine.Video
 {
-    public enum VideoSource { VideoClip = 0, Url = 1 }
+    public enum VideoSource { VideoClip = 0 }
 
     public class VideoClip : Object { }
 
