@@ -119,7 +119,7 @@ namespace UnityEngine
             }
         }
 
-        // Perspective projection onto the screen: x, y in pixels, z the depth in front of the camera.
+        // Perspective projection onto the screen (Unity's default 60° field of view): x, y in pixels, z the depth in front of the camera.
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 d = position - transform.position;
@@ -397,8 +397,7 @@ namespace UnityEngine
         // The first transition out of the state whose bool has its value.
         void Update()
         {
-            if (CurrentState == null) return;
-            if (runtimeAnimatorController == null) return;
+            if (CurrentState == null || runtimeAnimatorController == null) return;
             foreach (var t in runtimeAnimatorController.transitions)
                 if (t.from == state && GetBool(t.parameter) == t.value) { Play(t.to); break; }
         }

@@ -199,13 +199,11 @@ namespace UnityEngine.UI
             set { Set(value); }
         }
 
-        float ClampValue(float input)
+        void Set(float input)
         {
             float v = input < m_MinValue ? m_MinValue : input > m_MaxValue ? m_MaxValue : input;
-            return m_WholeNumbers ? MathF.Round(v) : v;
+            m_Value = m_WholeNumbers ? MathF.Round(v) : v;
         }
-
-        void Set(float input) { m_Value = ClampValue(input); }
     }
 
     [RequireComponent(typeof(RectTransform))]
