@@ -61,13 +61,13 @@ public class SirenSong : RandomEvent
 
         // Finds first player
         blueTeam = GetAvailablePlayers(blueTeam);
-        charmedPlayers.Add(blueTeam[Random.Range(0, blueTeam.Count)]);
+        if (blueTeam.Any()) charmedPlayers.Add(blueTeam[Random.Range(0, blueTeam.Count)]);
 
         // Finds second player
         redTeam = GetAvailablePlayers(redTeam);
-        charmedPlayers.Add(redTeam[Random.Range(0, redTeam.Count)]);
+        if (redTeam.Any()) charmedPlayers.Add(redTeam[Random.Range(0, redTeam.Count)]);
 
-        if (charmedPlayers == null)
+        if (!charmedPlayers.Any())
         {
             Debug.LogError("SirenEvent: No players found!");
         }

@@ -137,6 +137,8 @@ namespace HappyHarbor.Tests
             Assert.Equal(0, Pirate(3).isTaunted);
             Assert.Equal(Tiles.Normal, Tile(5, 5).tileType);
             Assert.DoesNotContain(PlayerStatus.Slowed, Pirate(3).StatusEffects);
+            foreach (var (row, column) in new[] { (5, 5), (5, 6), (6, 5), (6, 6) }) Deck("ShipB").RefreshTile(row, column, Tiles.Slime);
+            Assert.Equal(4, Deck("ShipB").GetCluster(5, 5, Tiles.Slime).Count);
             NoErrors();
         }
 
@@ -173,6 +175,7 @@ namespace HappyHarbor.Tests
         public void FireBurnsTheShipAndThePirateInItAndSpreads()
         {
             StartMatch();
+            Deck("ShipB").GetComponent<ShipFireManager>().fireSpreadRamp[0].maximumClusterSize = 1;
             Shoot(Items.IncendiaryShot, 3, 5);
             string lit = Run("wait 3");
             Assert.Contains("[sound] Fire", lit);

@@ -132,6 +132,13 @@ namespace HappyHarbor.Tests
             Assert.DoesNotContain("Point light - Night", day);
             Assert.False(GameManager.Instance.nightEventOn);
             Assert.Equal(1f, RenderSettings.ambientIntensity, 2);
+            // Stopped while the clouds gather, the night never falls and the sky clears.
+            Run("key M", "wait 2");
+            Event<Nightfall>().StopEvent();
+            string stopped = Run("wait 10", "show ShipB/Lantern", "show CloudsLeft(Clone)");
+            Assert.False(GameManager.Instance.nightEventOn);
+            Assert.DoesNotContain("Point light - Night", stopped);
+            Assert.Contains("no active object", stopped);
             NoErrors();
         }
 
@@ -211,6 +218,9 @@ namespace HappyHarbor.Tests
             GameObject.Find("ShipA").GetComponent<ShipHealth>().ShipTakeDamage(100);
             Assert.Matches(@"TidalWave\(Clone\)  \(30(\.\d+)?, 0, 0\)  color=rgb\(0.2, 0.5, 0.8\)  wave", Run("key W", "wait 0.98", "show TidalWave(Clone)"));
             Assert.Null(GameObject.Find("ShipA/SafeZones/SafeZoneGreen(Clone)"));
+            // With ship B's crew drowned, the siren charms a pirate of ship A alone.
+            Run("wait 3", "key Z", "wait 1.1");
+            Assert.Equal(new[] { 1 }, Object.FindObjectsOfType<PlayerController>().Where(p => p.StatusEffects.Contains(PlayerStatus.Charmed)).Select(p => p.playerTeam));
             NoErrors();
         }
 

@@ -288,7 +288,10 @@ namespace HappyHarbor.Tests
         public void ARollingBarrelRollsAfterItsTimeAndKnocksOutThePirateInItsWay()
         {
             typeof(ShipTileManager).GetField("currentLayout", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, 0);
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
             StartMatch();
+            System.Globalization.CultureInfo.CurrentCulture = culture;
             Assert.Contains("waiting", Run("wait 20", "show ShipA/RollingBarrel(Clone)/Barrel"));
             Assert.DoesNotContain(PlayerStatus.Knockout, Pirate(1).StatusEffects);
             string roll = Run("wait 8", "show ShipA/RollingBarrel(Clone)/Barrel");

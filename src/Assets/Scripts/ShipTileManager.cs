@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class ShipTileManager : MonoBehaviour
@@ -228,14 +229,14 @@ public class ShipTileManager : MonoBehaviour
             for (; currentLine < barrelCount * 4 + 7;  currentLine += 4)
             {
                 string[] barrelStats = textLines[currentLine].Split(' ');
-                rollingBarrelStart = new Vector3(xDirection * float.Parse(barrelStats[0]), 
-                                                            float.Parse(barrelStats[1]), 
-                                                            float.Parse(barrelStats[2]));
+                rollingBarrelStart = new Vector3(xDirection * float.Parse(barrelStats[0], CultureInfo.InvariantCulture), 
+                                                            float.Parse(barrelStats[1], CultureInfo.InvariantCulture), 
+                                                            float.Parse(barrelStats[2], CultureInfo.InvariantCulture));
 
                 barrelStats = textLines[currentLine + 1].Split(' ');
-                rollingBarrelPointA = new Vector3(0, 0, float.Parse(barrelStats[0])) + rollingBarrelOffset;
-                rollingBarrelPointB = new Vector3(0, 0, float.Parse(barrelStats[1])) + rollingBarrelOffset;
-                float rollingBarrelAngle = float.Parse(barrelStats[2]);
+                rollingBarrelPointA = new Vector3(0, 0, float.Parse(barrelStats[0], CultureInfo.InvariantCulture)) + rollingBarrelOffset;
+                rollingBarrelPointB = new Vector3(0, 0, float.Parse(barrelStats[1], CultureInfo.InvariantCulture)) + rollingBarrelOffset;
+                float rollingBarrelAngle = float.Parse(barrelStats[2], CultureInfo.InvariantCulture);
                 if (rollingBarrelAngle % 180f != 0)
                 {
                     rollingBarrelAngle -= 180f * (shipIndex - 1);
@@ -243,9 +244,9 @@ public class ShipTileManager : MonoBehaviour
                 rollingBarrelRotation = new Vector3(0f, rollingBarrelAngle, 0f);
 
                 barrelStats = textLines[currentLine + 2].Split(' ');
-                rollingBarrelScale = new Vector3(float.Parse(barrelStats[0]),
-                                                             float.Parse(barrelStats[1]),
-                                                             float.Parse(barrelStats[2]));
+                rollingBarrelScale = new Vector3(float.Parse(barrelStats[0], CultureInfo.InvariantCulture),
+                                                             float.Parse(barrelStats[1], CultureInfo.InvariantCulture),
+                                                             float.Parse(barrelStats[2], CultureInfo.InvariantCulture));
 
                 GameObject newBarrel = Instantiate(rollingBarrel, transform.root);
                 newBarrel.gameObject.transform.localPosition = rollingBarrelStart;
@@ -606,7 +607,7 @@ public class ShipTileManager : MonoBehaviour
 
             foreach (ShipTile neighbour in neighbours)
             {
-                if (!result.Contains(neighbour) && neighbour.tileType == type)
+                if (!result.Contains(neighbour) && !bfsQueue.Contains(neighbour) && neighbour.tileType == type)
                 {
                     bfsQueue.Enqueue(neighbour);
                 }

@@ -16,6 +16,7 @@ public class RadialEffectHandler : EffectHandler
         if (tile == null)
         {
             Debug.Log("TileEffect failed to find ShipTile component in target");
+            return;
         }
         ApplyDamage(tile);
         ParticleSystemManager.GetInstance().MakeParticles(effect.effectParticles,

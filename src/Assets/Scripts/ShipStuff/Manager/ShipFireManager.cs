@@ -67,7 +67,7 @@ public class ShipFireManager : MonoBehaviour {
 	void SpreadFire(FirePatch patch) {
 		//spread on melt
 		int fireAffectFactor = 0;
-		while(fireSpreadRamp[fireAffectFactor].maximumClusterSize < patch.size) {
+		while(fireAffectFactor < fireSpreadRamp.Count - 1 && fireSpreadRamp[fireAffectFactor].maximumClusterSize < patch.size) {
             fireAffectFactor++;
         }
 		for(int i=0; i< fireSpreadRamp[fireAffectFactor].maximumTilesAffected; i++) {
@@ -80,7 +80,7 @@ public class ShipFireManager : MonoBehaviour {
 
 	void SpreadFire() {
 		int fireAffectFactor = 0;
-		while (fireSpreadRamp[fireAffectFactor].maximumClusterSize < firesList.Count) {
+		while (fireAffectFactor < fireSpreadRamp.Count - 1 && fireSpreadRamp[fireAffectFactor].maximumClusterSize < firesList.Count) {
 			fireAffectFactor++;
 		}
 		int tilestoEffect = UnityEngine.Random.Range(fireSpreadRamp[fireAffectFactor].minimumTilesAffected, fireSpreadRamp[fireAffectFactor].maximumTilesAffected + 1);

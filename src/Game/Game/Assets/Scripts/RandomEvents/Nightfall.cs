@@ -95,7 +95,21 @@ public class Nightfall : RandomEvent
 	{
 		eventActive = false;
 		Debug.Log ("StopEvent: Force Stopping Event!");
+		StopCoroutine("WaitForClouds");
 		StopCoroutine("NightFall");
+		GameManager.Instance.nightEventOn = false;
+		Destroy(cloudL);
+		Destroy(cloudR);
+		Destroy(lightningLight);
+		sun.GetComponent<Animator>().SetBool("Sunset", false);
+		reflectionProbe.GetComponent<ReflectionProbe>().intensity = defaultIntensity;
+		for (int i = 0; i < lamps.Length; i++)
+		{
+			Light nightLight = lamps[i].transform.Find("Point light - Night").GetComponent<Light>();
+			nightLight.intensity = defaultLampsIntensity;
+			nightLight.range = defaultLampRange;
+			nightLight.gameObject.SetActive(false);
+		}
 		RenderSettings.ambientIntensity = initialAmbientIntensity;
 		sun.intensity = initialSunlightIntensity;
 		for(int i=0; i<playerLights.Length; i++)
