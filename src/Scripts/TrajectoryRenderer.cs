@@ -102,7 +102,7 @@ public class TrajectoryRenderer : MonoBehaviour
         EnableDrawing();
 
         endObject = crosshairTransform;
-        lineRenderer.positionCount = divisions;
+        lineRenderer.positionCount = divisions + 1;
     }
 
     public void DisableDrawing()

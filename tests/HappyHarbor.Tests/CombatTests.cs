@@ -52,7 +52,7 @@ namespace HappyHarbor.Tests
             Assert.Contains("image=ExplosiveShotIcon", Run("show Canvas/PanelUi"));
             Assert.Contains("[sound] Fuse", Run("press Interact_1", "wait 1"));
             float start = GameObject.Find("Crosshair(Clone)").transform.position.x;
-            Assert.Contains("arc 13 points", Run("wait 1.6", "show ShipA/Deck/CannonTile(Clone)"));
+            Assert.Contains("arc 14 points", Run("wait 1.6", "show ShipA/Deck/CannonTile(Clone)"));
             Vector3 aim = GameObject.Find("Crosshair(Clone)").transform.position;
             Assert.True(aim.x - start > 7f && aim.x > 5f, "the crosshair sweeps over ShipB's deck");
             Assert.False(p.canMove);
@@ -66,6 +66,29 @@ namespace HappyHarbor.Tests
             Assert.Equal(500f, GameManager.Instance.teamScore[0][0]);
             Assert.Contains("HealthShip  (0, 0, 0)  slider=0.95", Run("show Canvas/ShipsHealthUi/HealthBarB"));
             Assert.Matches(@"ProgressBar\(Clone\)  .*\n    Loading  .*image=RadialBar fill=0\.\d", Run("show Canvas/PanelUi"));
+            NoErrors();
+        }
+
+        [Fact]
+        public void ACorkThatLandsWhileTheShotWaitsCancelsItAndTheNextLightAimsAnew()
+        {
+            StartMatch();
+            WalkToCannon();
+            Pirate(1).Give(Items.ExplosiveShot);
+            Run("press PickUp_1", "wait 0.1", "press Interact_1", "wait 1", "press Interact_1");
+            Vector3 stand = Pirate(1).transform.localPosition;
+            Quaternion face = Pirate(1).transform.rotation;
+            Deck("ShipB").GetCannonList()[0].Deliver(Items.PlugShot);
+            Assert.Contains("[sound] Stuck", Run("wait 3.5"));
+            Assert.Contains("[sound] Champagne", Run("wait 12"));
+            // The cork knocked the pirate back; it stands at the cannon again, loads and lights it.
+            Pirate(1).transform.localPosition = stand;
+            Pirate(1).transform.rotation = face;
+            Pirate(1).Give(Items.ExplosiveShot);
+            Assert.Contains("[sound] Fuse", Run("wait 0.1", "press PickUp_1", "wait 0.1", "press Interact_1", "wait 1"));
+            float start = GameObject.Find("Crosshair(Clone)").transform.position.x;
+            Assert.DoesNotMatch(@"\[sound\] Cannon[12]", Run("wait 3"));
+            Assert.True(GameObject.Find("Crosshair(Clone)").transform.position.x - start > 5f, "the crosshair sweeps");
             NoErrors();
         }
 

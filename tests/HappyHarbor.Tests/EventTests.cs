@@ -118,16 +118,20 @@ namespace HappyHarbor.Tests
         {
             StartMatch();
             GameObject.Find("ShipA").GetComponent<ShipHealth>().ShipTakeDamage(100);
+            CannonUI panel = Find<CannonUI>("ShipA/Deck/CannonTile(Clone)/Cannon");
+            B.Set(panel, "alwaysWantPanel", true);
             string dusk = Run("key M", "wait 9.2", "show Sun", "show ShipB/Lantern", "show RandomEventManager/Nightfall");
             Assert.Contains("Sun  (0, 30, 0)  light=0", dusk);
             Assert.Matches(@"Point light - Night  .*light=3", dusk);
             Assert.Contains("active ambient=0", dusk);
             Assert.True(GameManager.Instance.nightEventOn);
             string peak = Run("wait 10");
+            Assert.False(B.Get<Transform>(panel, "targetPanel").gameObject.activeSelf);
             Assert.Contains("[sound] Thunder", peak);
             Assert.NotEmpty(GameObject.Find("ShipB/Deck").GetComponentsInChildren<ShipTileFire>());
             Assert.Empty(GameObject.Find("ShipA/Deck").GetComponentsInChildren<ShipTileFire>());
             string day = Run("wait 10", "show Sun", "show ShipB/Lantern");
+            Assert.True(B.Get<Transform>(panel, "targetPanel").gameObject.activeSelf, "a cannon panel set to stay shows again by day");
             Assert.Contains("Sun  (0, 30, 0)  light=1", day);
             Assert.DoesNotContain("Point light - Night", day);
             Assert.False(GameManager.Instance.nightEventOn);
@@ -281,6 +285,9 @@ namespace HappyHarbor.Tests
             Run("wait 6");
             Assert.True(Vector3.Distance(path.Target.transform.position, Pirate(2).transform.position) < 1.2f);
             Assert.Equal(0f, Pirate(2).transform.position.y, 0);
+            // A stop walled off by tiles nobody can walk on has no path.
+            foreach (string cell in new[] { "55", "56", "65" }) Find<AIWaypoint>("ShipA/AIDataDeck/Waypoint" + cell).IsReachable = false;
+            Assert.Empty(InGameManager.Instance.GetShipWaypoints(0).GetPath(Find<AIWaypoint>("ShipA/AIDataDeck/Waypoint00"), Find<AIWaypoint>("ShipA/AIDataDeck/Waypoint66")));
             NoErrors();
         }
     }

@@ -50,6 +50,7 @@ public class CannonUI : MonoBehaviour
         {
             img.sprite = emptySlotSprite;
             if (!alwaysWantPanel) targetPanel.gameObject.SetActive(false);
+            else if (!RandomEventManager.instance.GetComponentInChildren<Nightfall>().eventActive) targetPanel.gameObject.SetActive(true);
         }
         else
         {
@@ -58,7 +59,7 @@ public class CannonUI : MonoBehaviour
             {
                 targetPanel.gameObject.SetActive(nightShowing);
             }
-            else if (!alwaysWantPanel)
+            else
             {
                 targetPanel.gameObject.SetActive(true);
             }

@@ -415,6 +415,7 @@ public class CannonScript : Interactable
         transform.tag = "Untagged";
         plug.SetActive(true);
         isFiring = false;
+        delayStarted = false;
         if (ownedItem != null)
         {
             if(fuse)

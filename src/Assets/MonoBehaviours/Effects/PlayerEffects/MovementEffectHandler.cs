@@ -4,6 +4,7 @@ public class MovementEffectHandler : PlayerEffectHandler
 {
     private MovementEffect effect;
     private PlayerParticles playerParticles;
+    private float speedChange, craftingChange;
 
     public MovementEffectHandler(Effect e, GameObject target) : base(e, target)
     {
@@ -13,18 +14,18 @@ public class MovementEffectHandler : PlayerEffectHandler
 
     protected override void OnApplyEffect()
     {
-        player.speed += effect.speedMultiplier * player.defaultSpeed;
-        player.speed = player.speed > 0 ? player.speed : 0;
-        player.craftingSpeed += effect.craftingMultiplier * player.defaultCraftingSpeed;
-        player.craftingSpeed = player.craftingSpeed > 0 ? player.craftingSpeed : 0;
+        speedChange = Mathf.Max(effect.speedMultiplier * player.defaultSpeed, -player.speed);
+        player.speed += speedChange;
+        craftingChange = Mathf.Max(effect.craftingMultiplier * player.defaultCraftingSpeed, -player.craftingSpeed);
+        player.craftingSpeed += craftingChange;
         playerParticles.ChangeMovementParticles(effect.movementParticles);
         base.OnApplyEffect();
     }
 
     protected override void OnRemoveEffect()
     {
-        player.speed -= effect.speedMultiplier * player.defaultSpeed;
-        player.craftingSpeed -= effect.craftingMultiplier * player.defaultCraftingSpeed;
+        player.speed -= speedChange;
+        player.craftingSpeed -= craftingChange;
         playerParticles.ChangeMovementParticles(playerParticles.defaultMovementParticles);
         base.OnRemoveEffect();
     }

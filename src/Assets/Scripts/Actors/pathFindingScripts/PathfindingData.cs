@@ -82,6 +82,10 @@ public class PathfindingData
             }
         }
         List<AIWaypoint> path = new List<AIWaypoint>();
+        if (current != stop)
+        {
+            return path;
+        }
         while (current != start && current != null)
         {
             path.Add(current);

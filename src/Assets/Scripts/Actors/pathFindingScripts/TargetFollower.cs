@@ -72,4 +72,9 @@ public class TargetFollower : AIMovementBehavior
         rigidBody.AddForce(jumpForce * Vector3.up);
         isJumping = true;
     }
+
+    private void OnCollisionEnter(Collision collision)
+    {
+        isJumping = false;
+    }
 }

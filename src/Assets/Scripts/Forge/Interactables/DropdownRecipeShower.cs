@@ -38,8 +38,8 @@ public class DropdownRecipeShower : MonoBehaviour
         }
         else
         {
-            player1 = 1;
-            player2 = 1;
+            player1 = scripts.Length == 1 ? scripts[0].playerNumber : 1;
+            player2 = player1;
         }
 
         if (onForge)
