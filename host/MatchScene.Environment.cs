@@ -172,7 +172,7 @@ namespace HappyHarbor
 
         static string Describe(MastTransparent m)
         {
-            return m.mast.GetComponent<MeshRenderer>().materials[0].name.StartsWith("MastTransparent") ? "see-through" : null;
+            return m.mast.GetComponent<MeshRenderer>().sharedMaterials[0].name.StartsWith("MastTransparent") ? "see-through" : null;
         }
 
         static string Describe(RingScript r) { return "rings=" + Show.F(r.ring1.localScale.y) + "/" + Show.F(r.ring2.localScale.y); }

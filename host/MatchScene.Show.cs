@@ -21,7 +21,7 @@ namespace HappyHarbor
         static string Describe(PlayerController p)
         {
             string s = "player=" + p.playerNumber + " team=" + p.playerTeam + " hp=" + Show.F(p.hitPoints)
-                + " health=" + Show.C(B.Get<MeshRenderer>(p, "playerRenderer").materials[1].color);
+                + " health=" + Show.C(B.Get<MeshRenderer>(p, "playerRenderer").sharedMaterials[1].color);
             if (p.heldObj != null) s += " holds=" + p.heldObj.itemName;
             if (p.isInactive) s += " inactive";
             else if (!p.canMove) s += " cannot-move";

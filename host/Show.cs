@@ -66,6 +66,6 @@ namespace HappyHarbor
         static string Describe(Toggle t) { return "toggle=" + (t.isOn ? "on" : "off"); }
         static string Describe(Image i) { return "image=" + (i.sprite == null ? "none" : i.sprite.name) + (i.fillAmount < 1 ? " fill=" + F(i.fillAmount) : ""); }
         static string Describe(AudioSource a) { return a.isPlaying && a.clip != null ? "playing=" + a.clip.name + " volume=" + F(a.volume) : null; }
-        static string Describe(MeshRenderer r) { return r.enabled && r.materials.Length > 0 ? "color=" + C(r.materials[0].color) : "hidden"; }
+        static string Describe(MeshRenderer r) { return r.enabled && r.sharedMaterials.Length > 0 ? "color=" + C(r.sharedMaterials[0].color) : "hidden"; }
     }
 }

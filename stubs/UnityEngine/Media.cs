@@ -51,33 +51,36 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        [SerializeField] Material[] sharedMaterials = new Material[0];
+        [SerializeField] Material[] m_Materials = new Material[0];
         [NonSerialized] List<Material> own = new List<Material>();
+
+        /// <summary>The materials as they are, copying none.</summary>
+        public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } }
 
         // As in Unity, reading material(s) gives this renderer its own copies ("NAME (Instance)") once.
         public Material[] materials
         {
             get
             {
-                for (int i = 0; i < sharedMaterials.Length; i++)
+                for (int i = 0; i < m_Materials.Length; i++)
                 {
-                    Material m = sharedMaterials[i];
+                    Material m = m_Materials[i];
                     if (m == null || own.Contains(m)) continue;
                     Material copy = new Material(m) { name = m.name + " (Instance)" };
                     own.Add(copy);
-                    sharedMaterials[i] = copy;
+                    m_Materials[i] = copy;
                 }
-                return (Material[])sharedMaterials.Clone();
+                return (Material[])m_Materials.Clone();
             }
-            set { sharedMaterials = value == null ? new Material[0] : (Material[])value.Clone(); }
+            set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); }
         }
         public Material material
         {
             get { Material[] all = materials; return all.Length > 0 ? all[0] : null; }
             set
             {
-                if (sharedMaterials.Length == 0) sharedMaterials = new Material[1];
-                sharedMaterials[0] = value;
+                if (m_Materials.Length == 0) m_Materials = new Material[1];
+                m_Materials[0] = value;
             }
         }
     }

@@ -146,6 +146,10 @@ namespace HappyHarbor.Tests
             Assert.Equal(Color.grey, pads[3].GetColor());
             Assert.Contains("Controller Space", Run("press Back_1", "wait 0.6", "show Canvas/COOPMenu"));
             Assert.Equal(new[] { 0f, 0f, 0f, 0f }, Pads());
+            // Back in the lobby, the pad that sat out joins a side: all four play.
+            Run("axis Horizontal_1 -1", "axis Horizontal_2 -1", "axis Horizontal_3 1", "axis Horizontal_4 1", "wait 0.6", "axis Horizontal_1 0", "axis Horizontal_2 0",
+                "axis Horizontal_3 0", "axis Horizontal_4 0", "press PickUp_1", "press PickUp_2", "press PickUp_3", "press PickUp_4", "press Pause_1");
+            Assert.Equal(new[] { false, false, false, false }, System.Array.ConvertAll(pads, p => p.GetActive()));
             NoErrors();
         }
 
@@ -170,6 +174,10 @@ namespace HappyHarbor.Tests
             string shown = Run("show Canvas/SideSelectMenu");
             Assert.Contains("Console1  (-436.36, 150, 0)", shown);
             Assert.Contains("Console3  (436.36, -50, 0)", shown);
+            // Of two ready pads, one backs out, then the other: it is no longer ready either, and the menu stays.
+            string backed = Run("press PickUp_1", "press PickUp_2", "press Back_1", "press Back_2", "wait 0.1", "show Canvas/SideSelectMenu");
+            Assert.Contains("Console2", backed);
+            Assert.DoesNotContain("image=Ready", backed);
             Assert.Contains("YesButton  (0, 0, 0)  image=none  [selected]", Run("press PickUp_1", "press PickUp_2", "press PickUp_3", "press PickUp_4", "wait 0.1", "show Canvas/TutorialMenu"));
             NoErrors();
         }

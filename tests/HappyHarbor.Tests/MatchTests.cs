@@ -46,6 +46,9 @@ namespace HappyHarbor.Tests
                 Assert.Equal(lines[0] == "True" ? int.Parse(lines[5]) : 0, GameObject.Find(ship).GetComponentsInChildren<MovingBarrel>().Length);
             }
             string shown = Run("show ShipA");
+            // Showing a deck leaves its tiles sharing their one material.
+            MeshRenderer[] looks = GameObject.Find("ShipA/Deck").GetComponentsInChildren<ShipTile>().Where(t => t.tileType == Tiles.Normal).Select(t => t.GetComponent<MeshRenderer>()).ToArray();
+            Assert.Same(looks[0].sharedMaterials[0], looks[1].sharedMaterials[0]);
             Assert.Matches(@"TileRowHitbox\(Clone\)  .*  row=3\n    NormalTile\(Clone\)  .*  tile=Normal row=3 column=0\n", shown);
             Assert.Equal((lines[2] == "True" ? 1 : 0) + (lines[3] == "True" ? 1 : 0), shown.Split("StairsBlocker(Clone)").Length - 1);
 

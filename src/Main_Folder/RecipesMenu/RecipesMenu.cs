@@ -71,7 +71,7 @@ public class RecipesMenu : MonoBehaviour
         initialScaleForRecipeMenu = recipeMenu.GetComponent<RectTransform>().localScale;
         recipeMenu.GetComponent<RectTransform>().localScale = new Vector3(0, 0, 0);
         recipeMenu.SetActive(true);
-        for (int j = 0; j < i; j++)
+        for (int j = 0; j < recipesPanel.Count; j++)
         {
             recipesPanel[j].SetActive(true);
             recipesPanel[j].GetComponent<RecipeInfoReferences>().videoClipHolder.GetComponent<PlayingVideo>().Preload(j);

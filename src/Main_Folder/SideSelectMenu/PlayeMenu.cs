@@ -111,12 +111,12 @@ public class PlayeMenu : MonoBehaviour
                     playMenuButton.Select();
                     BackPlayButton();
                 }
-                else if(Input.GetButtonDown("Back_" + (i + 1).ToString()) && flag_player1_ready && !players[i].touch_controller)
+                else if(Input.GetButtonDown("Back_" + (i + 1).ToString()) && players[i].ready && !players[i].touch_controller)
                 {
                     A_button[i].SetActive(true);
                     Ready_img[i].SetActive(false);
-                    flag_player1_ready = false;
                     players[i].ready = false;
+                    flag_player1_ready = players[0].ready || players[1].ready || players[2].ready || players[3].ready;
                 }
 
                 if (Input.GetAxisRaw("Horizontal_" + (i + 1).ToString()) < -sensitivity && !players[i].touch_controller && !players[i].ready)

@@ -28,7 +28,7 @@ public class PlayingVideo : MonoBehaviour
 
     public void StopClip()
     {
-        StopCoroutine(playVideo());
+        videoPlayer.Stop();
     }
 
     System.Collections.IEnumerator playVideo()

@@ -172,7 +172,7 @@ public class TextBoxManager : MonoBehaviour
             }
         }
 
-        if (currentLine == textLines.Length)
+        if (currentLine == iconLineList.Count)
         {
             textBox.SetActive(false);
             canvas.SetActive(true);

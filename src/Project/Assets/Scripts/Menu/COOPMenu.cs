@@ -130,6 +130,7 @@ public class COOPMenu : MonoBehaviour
 			players[i].locked = false;
 			players[i].side = 0;
 			players[i].inChange = false;
+			players[i].isInactive = false;
 			players[i].color = GiveRandomColor();
 			players[i].playerPrefab = GiveRandomMesh();
 		}
