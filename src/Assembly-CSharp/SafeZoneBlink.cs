@@ -41,7 +41,7 @@ public class SafeZoneBlink : MonoBehaviour
         interpolationTime += Time.deltaTime * blinkSpeed;
         if(minToMax == true)
         {
-            if(alpha == maxAlpha)
+            if(Mathf.Approximately(alpha, maxAlpha))
             {
                 minToMax = false;
                 interpolationTime = 0.0f;
@@ -49,7 +49,7 @@ public class SafeZoneBlink : MonoBehaviour
         }
         else
         {
-            if(alpha == minAlpha)
+            if(Mathf.Approximately(alpha, minAlpha))
             {
                 minToMax = true;
                 interpolationTime = 0.0f;

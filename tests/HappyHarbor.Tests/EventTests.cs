@@ -94,6 +94,12 @@ namespace HappyHarbor.Tests
             Run("wait 2");
             Assert.NotEmpty(GameObject.Find("ShipA/Deck").GetComponentsInChildren<ShipTileFire>());
             Assert.NotEmpty(GameObject.Find("ShipB/Deck").GetComponentsInChildren<ShipTileFire>());
+            // Ended, the firestorm takes its vignette and aberration off the camera.
+            Event<Firestorm>().StopEvent();
+            Run("wait 6");
+            var profile = Camera.main.GetComponent<UnityEngine.PostProcessing.PostProcessingBehaviour>().profile;
+            Assert.Equal(0.45f, profile.vignette.settings.intensity, 3);
+            Assert.Equal(0.1f, profile.chromaticAberration.settings.intensity, 3);
             NoErrors();
         }
 
@@ -120,7 +126,8 @@ namespace HappyHarbor.Tests
             GameObject.Find("ShipA").GetComponent<ShipHealth>().ShipTakeDamage(100);
             CannonUI panel = Find<CannonUI>("ShipA/Deck/CannonTile(Clone)/Cannon");
             B.Set(panel, "alwaysWantPanel", true);
-            string dusk = Run("key M", "wait 9.2", "show Sun", "show ShipB/Lantern", "show RandomEventManager/Nightfall");
+            // Pressed again while the night falls, the key starts no second night.
+            string dusk = Run("key M", "wait 6", "key M", "wait 3.2", "show Sun", "show ShipB/Lantern", "show RandomEventManager/Nightfall");
             Assert.Contains("Sun  (0, 30, 0)  light=0", dusk);
             Assert.Matches(@"Point light - Night  .*light=3", dusk);
             Assert.Contains("active ambient=0", dusk);

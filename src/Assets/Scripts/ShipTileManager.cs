@@ -400,7 +400,8 @@ public class ShipTileManager : MonoBehaviour
         {
             for (int column = 0; column < columnCount; column++)
             {
-                if (tileMatrix[row][column].isTargetable)
+                if (tileMatrix[row][column].isTargetable ||
+                    (targetRepairable && tileMatrix[row][column].isRepairable))
                 {
                     neighbours.Add(tileMatrix[row][column]);
                 }

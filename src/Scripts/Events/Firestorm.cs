@@ -83,7 +83,7 @@ public class Firestorm : RandomEvent
         var vignette = PP2.vignette.settings;
         var chromaticAberation = PP2.chromaticAberration.settings;
 
-        for (int i = 0; i < sampling; i++)
+        for (int i = 0; i < sampling && eventActive; i++)
         {
 
             vignette.intensity += vignetteIntensity / sampling;
@@ -105,7 +105,7 @@ public class Firestorm : RandomEvent
         var vignette = PP2.vignette.settings;
         var chromaticAberation = PP2.chromaticAberration.settings;
 
-        for (int i = 0; i < sampling; i++)
+        for (int i = 0; i < sampling && eventActive; i++)
         {
 
             vignette.intensity += vignetteIntensity / sampling;
@@ -121,6 +121,7 @@ public class Firestorm : RandomEvent
 
     System.Collections.IEnumerator RainFireBaby()
     {
+        System.Collections.IEnumerator run = rain;
         if (ActivatePostWithError)
         {
             StartCoroutine(PostProcessError());
@@ -131,7 +132,7 @@ public class Firestorm : RandomEvent
         }
         GameObject dragons_aux =Instantiate (dragons);
         StartCoroutine(SetWaterColor());
-        while (eventActive)
+        while (eventActive && rain == run)
         {
 
             int fireRate = Random.Range(minFireRate, maxFireRate + 1);
@@ -158,6 +159,14 @@ public class Firestorm : RandomEvent
         }
         DestroyObject(dragons_aux);
         StartCoroutine(UnsetWaterColor());
+        var vignette = PP2.vignette.settings;
+        var chromaticAberation = PP2.chromaticAberration.settings;
+        vignette.intensity = originalVignette;
+        chromaticAberation.intensity = originalAberation;
+        PP2.vignette.settings = vignette;
+        PP2.chromaticAberration.settings = chromaticAberation;
+        Camera.main.GetComponent<PostProcessingBehaviour>().profile.vignette.settings = vignette;
+        Camera.main.GetComponent<PostProcessingBehaviour>().profile.chromaticAberration.settings = chromaticAberation;
     }
 
     void Deliver(Vector3 spawnPosition, Transform target)

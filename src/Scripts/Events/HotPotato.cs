@@ -92,7 +92,7 @@ public class HotPotato : RandomEvent
             }
 
             var particles = ParticleSystemManager.GetInstance().MakeParticles(ParticleType.explosion, potato.transform, 5);
-            SoundManager.Instance.PlaySoundAtPoint("BigBomb", transform.position, 1);
+            SoundManager.Instance.PlaySoundAtPoint("BigBomb", explosionPosition, 1);
 
             if (currentShip < 2)
             {

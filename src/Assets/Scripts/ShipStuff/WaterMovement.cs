@@ -25,7 +25,7 @@ public class WaterMovement : MonoBehaviour {
             int rnd = (int)Random.Range(0, waterPref.Length) % waterPref.Length;
             Destroy(waters[0]);
             waters[0] = Instantiate(waterPref[rnd], waterPlace.position, waterPref[rnd].transform.rotation, waterPlace); 
-            waters[0].transform.position = waters[1].transform.position - waterPlace.forward * (offset-speed);
+            waters[0].transform.position = waters[1].transform.position - waterPlace.forward * (offset-speed * Time.timeScale);
         }
 
         if (Vector3.Distance(waters[1].transform.position, waterPlace.position) < offset) {

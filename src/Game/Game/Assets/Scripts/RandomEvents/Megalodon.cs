@@ -34,6 +34,8 @@ public class Megalodon : RandomEvent {
 	#region Public methods
 	public override void StartEvent()
 	{
+		if (eventActive)
+			return;
         eventActive = true;
 		fin = Instantiate(finPrefab, spawnPoint.position,Quaternion.identity);
 		fin.GetComponent<MegalodonController>().SetParameters(finMoveSpeed, spawnPoint.position, targetPoint.position);

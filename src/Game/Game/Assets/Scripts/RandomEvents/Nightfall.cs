@@ -67,6 +67,8 @@ public class Nightfall : RandomEvent
     #region Public methods
     public override void StartEvent()
 	{
+		if (eventActive)
+			return;
 		eventActive = true;
         lightningLight = GameObject.Instantiate(lightningLightPrefab);
 		defaultLampsIntensity = lamps[0].transform.Find("Point light - Night").GetComponent<Light>().intensity;
@@ -114,14 +116,18 @@ public class Nightfall : RandomEvent
 		sun.intensity = initialSunlightIntensity;
 		for(int i=0; i<playerLights.Length; i++)
 		{
-			playerLights[i].intensity = playerLightValues[i];
-			playerLights[i].enabled = false;
+			if (playerLights[i] != null)
+			{
+				playerLights[i].intensity = playerLightValues[i];
+				playerLights[i].enabled = false;
+			}
 		}
 		RenderSettings.fogDensity = initialFogDensity;
 		RenderSettings.fog = false;
 		for (int i = 0; i < GameManager.Instance.numberOfPlayers; i++)
 		{
-			InGameManager.Instance.players[i].transform.Find("pirate").GetComponent<Renderer>().materials[0].SetColor("_EmissionColor", GameManager.Instance.controllers[i].GetColor() * 0);
+			if (InGameManager.Instance.players[i] != null)
+				InGameManager.Instance.players[i].transform.Find("pirate").GetComponent<Renderer>().materials[0].SetColor("_EmissionColor", GameManager.Instance.controllers[i].GetColor() * 0);
 		}
 	}
 	#endregion
@@ -192,8 +198,11 @@ public class Nightfall : RandomEvent
 
             for (int i = 0; i < GameManager.Instance.numberOfPlayers; i++)
             {
-                InGameManager.Instance.players[i].transform.Find("pirate").GetComponent<Renderer>().materials[0].EnableKeyword("_EMISSION");
-                InGameManager.Instance.players[i].transform.Find("pirate").GetComponent<Renderer>().materials[0].SetColor("_EmissionColor", GameManager.Instance.controllers[i].GetColor() * emissiveAux * intensityOfShirt);
+                if (InGameManager.Instance.players[i] != null)
+                {
+                    InGameManager.Instance.players[i].transform.Find("pirate").GetComponent<Renderer>().materials[0].EnableKeyword("_EMISSION");
+                    InGameManager.Instance.players[i].transform.Find("pirate").GetComponent<Renderer>().materials[0].SetColor("_EmissionColor", GameManager.Instance.controllers[i].GetColor() * emissiveAux * intensityOfShirt);
+                }
             }
 
             for (int i = 0; i < lamps.Length; i++)
@@ -316,7 +325,7 @@ public class Nightfall : RandomEvent
 			for (int i = 0; i < lamps.Length; i++)
 			{
 				nightLights[i].intensity = Mathf.MoveTowards(nightLights[i].intensity, defaultLampsIntensity, lampsLightIntensityDecayRate * Time.deltaTime);
-				nightLights[i].GetComponentInChildren<Light>().range = Mathf.MoveTowards(nightLights[i].range, nightLampRange, lampsLightRangeDecayRate * Time.deltaTime);
+				nightLights[i].GetComponentInChildren<Light>().range = Mathf.MoveTowards(nightLights[i].range, defaultLampRange, lampsLightRangeDecayRate * Time.deltaTime);
 			}
 
 
@@ -329,8 +338,10 @@ public class Nightfall : RandomEvent
 		}
 
 		for (int i = 0; i < playerLights.Length; i++) {
-			playerLights [i].intensity = playerLightValues[i];
-			playerLights [i].enabled = false;
+			if (playerLights [i] != null) {
+				playerLights [i].intensity = playerLightValues[i];
+				playerLights [i].enabled = false;
+			}
 		}
 
 		RenderSettings.fogDensity = initialFogDensity;

@@ -134,7 +134,7 @@ public abstract class RandomEvent : MonoBehaviour
 
         Color gradient = new Color((waterColor - InGameManager.Instance.water.GetComponent<MeshRenderer>().material.color).r / waterChangeTime,
                                    (waterColor - InGameManager.Instance.water.GetComponent<MeshRenderer>().material.color).g / waterChangeTime,
-                                   (waterColor - InGameManager.Instance.water.GetComponent<MeshRenderer>().material.color).b / waterChangeTime);
+                                   (waterColor - InGameManager.Instance.water.GetComponent<MeshRenderer>().material.color).b / waterChangeTime, 0);
 
         if (waterColor != Color.magenta)
         {
@@ -154,7 +154,7 @@ public abstract class RandomEvent : MonoBehaviour
     {
         Color gradient = new Color((InGameManager.Instance.water.GetComponent<MeshRenderer>().material.color - originalWaterColor).r / waterChangeTime,
                                    (InGameManager.Instance.water.GetComponent<MeshRenderer>().material.color - originalWaterColor).g / waterChangeTime,
-                                   (InGameManager.Instance.water.GetComponent<MeshRenderer>().material.color - originalWaterColor).b / waterChangeTime);
+                                   (InGameManager.Instance.water.GetComponent<MeshRenderer>().material.color - originalWaterColor).b / waterChangeTime, 0);
 
         if (waterColor != Color.magenta)
         {
