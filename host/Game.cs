@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -28,19 +29,26 @@ namespace HappyHarbor
             string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) return !Engine.QuitRequested;
             string arg = words.Length > 1 ? words[1] : null;
-            switch (words[0])
+            try
             {
-                case "wait": Engine.Run(Number(arg)); break;
-                case "press": case "key": Engine.Press(arg); Engine.Step(); break;
-                case "hold": Engine.Hold(arg); break;
-                case "release": Engine.Release(arg); break;
-                case "axis": Engine.SetAxis(arg, Number(words[2])); break;
-                case "select": Engine.Guard(() => Find<Selectable>(arg)?.Select()); break;
-                case "click": Engine.Guard(() => Find<Button>(arg)?.Press()); break;
-                case "set": Engine.Guard(() => Set(arg, words[2])); break;
-                case "show": Show.Print(arg); break;
-                case "scene": Engine.Print(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name); break;
-                default: Engine.Print("unknown command: " + words[0]); break;
+                switch (words[0])
+                {
+                    case "wait": Engine.Run(Number(arg)); break;
+                    case "press": case "key": Engine.Press(arg); Engine.Step(); break;
+                    case "hold": Engine.Hold(arg); break;
+                    case "release": Engine.Release(arg); break;
+                    case "axis": Engine.SetAxis(arg, Number(words[2])); break;
+                    case "select": Engine.Guard(() => Find<Selectable>(arg)?.Select()); break;
+                    case "click": Engine.Guard(() => Find<Button>(arg)?.Press()); break;
+                    case "set": Engine.Guard(() => Set(arg, words[2])); break;
+                    case "show": Show.Print(arg); break;
+                    case "scene": Engine.Print(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name); break;
+                    default: Engine.Print("unknown command: " + words[0]); break;
+                }
+            }
+            catch (Exception e) when (e is ArgumentNullException || e is FormatException || e is IndexOutOfRangeException)
+            {
+                Engine.Print("bad command: " + line.Trim());
             }
             return !Engine.QuitRequested;
         }
@@ -60,16 +68,16 @@ namespace HappyHarbor
         {
             int hash = path.LastIndexOf('#');
             GameObject first = GameObject.Find(hash < 0 ? path : path.Substring(0, hash));
-            if (hash < 0 || first == null || first.transform.parent == null) return first;
+            if (hash < 0 || first == null) return first;
             int n = int.Parse(path.Substring(hash + 1));
-            foreach (Transform t in first.transform.parent)
-                if (t.name == first.name && t.gameObject.activeInHierarchy && --n == 0) return t.gameObject;
+            foreach (GameObject g in first.transform.parent == null ? Engine.Roots() : first.transform.parent.Cast<Transform>().Select(t => t.gameObject))
+                if (g.name == first.name && g.activeInHierarchy && --n == 0) return g;
             return null;
         }
 
         static void Set(string path, string value)
         {
-            GameObject go = GameObject.Find(path);
+            GameObject go = Locate(path);
             Slider slider = go == null ? null : go.GetComponent<Slider>();
             Toggle toggle = go == null ? null : go.GetComponent<Toggle>();
             if (slider != null) slider.value = Number(value);

@@ -18,6 +18,8 @@ namespace HappyHarbor.Tests
             Assert.Contains("PlayButton  (0, 0, 0)  image=none  [selected]", shown);
             Assert.Matches(@"SoundManager\(Clone\).*playing=MenuSong", shown);
             Assert.True(GameManager.Instance.gameObject.transform.parent == null);
+            string bad = Run("wait", "axis Horizontal_1", "scene");
+            Assert.Contains("bad command: wait\nbad command: axis Horizontal_1\nMainMenu", bad.Replace("\r", ""));
             NoErrors();
         }
 

@@ -284,13 +284,14 @@ public class SoundManager : MonoBehaviour
     
     public void ChangeSFXVolume(float _volumeSFX)
     {
+        float previousVolumeSFX = volumeSFX;
         volumeSFX = _volumeSFX;
         audioSourceWater.volume = volumeSFX * volumeWaterRelativeToSFX;
         for (int i = registeredSFX.Count - 1; i >= 0; --i)
         {
             if (registeredSFX[i])
             {
-                registeredSFX[i].volume = volumeSFX;
+                registeredSFX[i].volume = previousVolumeSFX == 0 ? volumeSFX : registeredSFX[i].volume * volumeSFX / previousVolumeSFX;
             }
             else
             {
