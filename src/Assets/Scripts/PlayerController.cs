@@ -576,6 +576,7 @@ public class PlayerController : MonoBehaviour
                                 if (cannonScript != null)
                                 {
                                     if (timeForSpammingX < 0) { interactable.DoAction(gameObject); }
+                                    timeForSpammingX = delayForSpammingX;
                                     return;
                                 }
                                 interactable.DoAction(gameObject);

@@ -72,6 +72,10 @@ public class PlayerParticles : MonoBehaviour
             EffectParticles.Add(effectType, tmp);
             numberOfTimesAdded.Add(effectType, 1);
         }
+        else if (EffectParticles.ContainsKey(effectType))
+        {
+            numberOfTimesAdded[effectType]++;
+        }
     }
 
     /// <summary>

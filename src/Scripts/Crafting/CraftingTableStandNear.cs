@@ -180,7 +180,7 @@ public class CraftingTableStandNear : Interactable
             ShowHint();
             progressScript.SetSliderValue(0);
         }
-        else
+        else if (itCanInteract == 0)
         {
             ResetHints();
         }

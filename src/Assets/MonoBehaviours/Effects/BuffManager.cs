@@ -34,7 +34,7 @@ public class BuffManager : MonoBehaviour
         try
         {
             preExisting = activeEffects[effect.Target]
-                .Find((eHandler) => eHandler.Equals(effect));
+                .Find((eHandler) => eHandler.Equals(effect) && !eHandler.IsFinished);
         }
         catch (KeyNotFoundException)
         {

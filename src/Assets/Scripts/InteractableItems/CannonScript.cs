@@ -91,6 +91,7 @@ public class CannonScript : Interactable
         }
         if (ownedItem == null)
         {
+            playerUsingCannon = null;
             return false;
         }
         if (cooldownEnabled && onCooldown)
@@ -99,6 +100,7 @@ public class CannonScript : Interactable
             {
                 Debug.Log("The cannon is on cooldown. You can't shoot now.");
             }
+            playerUsingCannon = null;
             return false;
         }
         if(enabledTorch)
@@ -107,6 +109,7 @@ public class CannonScript : Interactable
             Item itemInHand = player1.heldObj;
             if(itemInHand == null || itemInHand.GetItemType() != ItemType.Torch)
             {
+                playerUsingCannon = null;
                 return false;
             }
         }
@@ -423,6 +426,7 @@ public class CannonScript : Interactable
                 soundManager.StopSoundAtAudioSource(fuse, 0f);
             }
             currentCooldown = ((DeliverableItem)ownedItem).cooldown;
+            cooldownTime = currentCooldown;
             if (ownedItem.itemName == "HotPotatoItem")
             {
                 plug.SetActive(false);

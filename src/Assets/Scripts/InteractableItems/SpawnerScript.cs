@@ -63,7 +63,7 @@ public class SpawnerScript : Interactable
         }
 
         progress += 1;
-        if (progress == spawnTime)
+        if (progress >= spawnTime)
         {
             if (ownedItem == null)
             {

@@ -28,6 +28,7 @@ public class SequenceText : MonoBehaviour
             {
                 a.gameObject.SetActive(true);
             }
+            StopAllCoroutines();
             StopAnimation();
         }
     }

@@ -11,8 +11,8 @@ public class StartOfGameCount : MonoBehaviour
     private float currentPosZ;
     private float animationDuration = 3;
 
-    private float zoomPosY;
-    private float zoomPosZ;
+    [SerializeField] private float zoomPosY;
+    [SerializeField] private float zoomPosZ;
 
     private Vector3 animationOffset;
     private Vector3 defaultPos;
