@@ -34,8 +34,7 @@ public class ShipTileBroken : Interactable
         // Reference button script
         buttonManager = ButtonScript.instance;
         // Loop back from the current hole to the root to find the index of the ship
-        var temp = this.transform.root;
-        shipIndex = temp.name == "ShipB" ? 1 : 0;
+        shipIndex = this.transform.root.name == "ShipB" ? 1 : 0;
 
         // Get all the component we'll need
         progressScript = GetComponent<Progress>();

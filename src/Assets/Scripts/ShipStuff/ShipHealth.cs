@@ -90,8 +90,7 @@ public class ShipHealth : MonoBehaviour {
 		}
 
 		for (int i = lastStage; i < stages.Count; i++) {
-			float s = step * (stages.Count - i);
-			if (hp <= s) {
+			if (hp <= step * (stages.Count - i)) {
 				GameObject breakage = Instantiate(
 					stages[i],
 					Vector3.zero,

@@ -22,7 +22,7 @@ public class WaterMovement : MonoBehaviour {
             waters[0].transform.position +=  waterPlace.forward * speed * Time.timeScale;
         } else
         {
-            int rnd = (int)Random.Range(0, waterPref.Length) % waterPref.Length;
+            int rnd = Random.Range(0, waterPref.Length) % waterPref.Length;
             Destroy(waters[0]);
             waters[0] = Instantiate(waterPref[rnd], waterPlace.position, waterPref[rnd].transform.rotation, waterPlace); 
             waters[0].transform.position = waters[1].transform.position - waterPlace.forward * (offset-speed * Time.timeScale);
@@ -32,7 +32,7 @@ public class WaterMovement : MonoBehaviour {
             waters[1].transform.position += waterPlace.forward * speed * Time.timeScale;
         } else
         {
-            int rnd = (int)Random.Range(0, waterPref.Length) % waterPref.Length;
+            int rnd = Random.Range(0, waterPref.Length) % waterPref.Length;
             Destroy(waters[1]);
             waters[1] = Instantiate(waterPref[rnd], waterPlace.position, waterPref[rnd].transform.rotation, waterPlace);
             waters[1].transform.position = waters[0].transform.position - waterPlace.forward * offset;
