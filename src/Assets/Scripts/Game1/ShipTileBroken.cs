@@ -111,7 +111,7 @@ public class ShipTileBroken : Interactable
         }
         else if (progress >= repairCount)
         {
-            GameManager.Instance.teamScore[shipIndex][2] += 100;
+            GameManager.Instance.teamScore[shipIndex][(int)GameManager.ScoreType.repair] += 100;
             RepairSelf();
         }
 

@@ -135,9 +135,9 @@ public class ShipHealth : MonoBehaviour {
 
 	public void AddDamageScore(float amount) {
 		if (name == "ShipA") {
-			GameManager.Instance.teamScore[1][0] += amount * 10;
+			GameManager.Instance.teamScore[1][(int)GameManager.ScoreType.damage] += amount * 10;
 		} else
-			GameManager.Instance.teamScore[0][0] += amount * 10;
+			GameManager.Instance.teamScore[0][(int)GameManager.ScoreType.damage] += amount * 10;
 	}
 
 	private void ChangeColor() {
