@@ -220,10 +220,10 @@ public class SirenSong : RandomEvent
             }
         }
 
-        var obj = ParticleSystemManager.GetInstance().MakeParticles(mermaidSpawnParticles, spawnPoint,
+        var particleSystem = ParticleSystemManager.GetInstance().MakeParticles(mermaidSpawnParticles, spawnPoint,
             vfxOffset, Quaternion.Euler(-90f, 0f, 0f));
-        obj.gameObject.transform.parent = spawnPoint;
-        Destroy(obj.gameObject, obj.main.duration);
+        particleSystem.gameObject.transform.parent = spawnPoint;
+        Destroy(particleSystem.gameObject, particleSystem.main.duration);
 
         StartCoroutine(UnsetWaterColor());
     }

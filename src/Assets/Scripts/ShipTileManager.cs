@@ -253,9 +253,9 @@ public class ShipTileManager : MonoBehaviour
                 newBarrel.gameObject.transform.rotation = Quaternion.Euler(rollingBarrelRotation);
                 newBarrel.gameObject.transform.localScale = rollingBarrelScale;
 
-                MovingBarrel childComponent = newBarrel.GetComponentInChildren<MovingBarrel>();
-                childComponent.pointA.transform.localPosition = rollingBarrelPointA;
-                childComponent.pointB.transform.localPosition = rollingBarrelPointB;
+                MovingBarrel movingBarrel = newBarrel.GetComponentInChildren<MovingBarrel>();
+                movingBarrel.pointA.transform.localPosition = rollingBarrelPointA;
+                movingBarrel.pointB.transform.localPosition = rollingBarrelPointB;
             }
         }
 
@@ -440,12 +440,12 @@ public class ShipTileManager : MonoBehaviour
     {
         List<ShipTile> neighbours = new List<ShipTile>();
 
-        foreach (ShipTile column in tileMatrix[row])
+        foreach (ShipTile tile in tileMatrix[row])
         {
-            if (column.isTargetable ||
-                (targetRepairable && column.isRepairable))
+            if (tile.isTargetable ||
+                (targetRepairable && tile.isRepairable))
             {
-                neighbours.Add(column);
+                neighbours.Add(tile);
             }
         }
 

@@ -115,10 +115,10 @@ public class MovingBarrel : MonoBehaviour
 		}
 	}
 
-	private void OnCollisionEnter(Collision obj) {
-		var playerObj = obj.collider.gameObject;
+	private void OnCollisionEnter(Collision collision) {
+		var playerObj = collision.collider.gameObject;
 		if (isMoving) {
-			if (obj.collider.tag == "Player")
+			if (collision.collider.tag == "Player")
 			{
 				if (!playerObj.GetComponent<PlayerController>().StatusEffects.Contains(PlayerStatus.Knockout))
 				{
@@ -126,9 +126,9 @@ public class MovingBarrel : MonoBehaviour
 					h.ApplyEffect();
 				}
 			}
-			else if (obj.collider.tag == "Interactable" && barrelDestoyObjects)
+			else if (collision.collider.tag == "Interactable" && barrelDestoyObjects)
 			{
-				Destroy(obj.collider.gameObject);
+				Destroy(collision.collider.gameObject);
 			}
 		}
 	}
