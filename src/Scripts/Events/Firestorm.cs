@@ -130,7 +130,7 @@ public class Firestorm : RandomEvent
         {
             StartCoroutine(PostProcessPersistent());
         }
-        GameObject dragons_aux =Instantiate (dragons);
+        GameObject dragonsInstance =Instantiate (dragons);
         StartCoroutine(SetWaterColor());
         while (eventActive && rain == run)
         {
@@ -144,20 +144,20 @@ public class Firestorm : RandomEvent
 
                 if (availableTilesA.Count != 0)
                 {
-                    GameObject shipA = GetRandomTile(availableTilesA).gameObject;
-                    Deliver(shipA.transform.position + Vector3.up * spawnHeight, shipA.transform);
+                    GameObject tileA = GetRandomTile(availableTilesA).gameObject;
+                    Deliver(tileA.transform.position + Vector3.up * spawnHeight, tileA.transform);
                     Debug.Log("Shot ship A");
                 }
                 if (availableTilesB.Count != 0)
                 {
-                    GameObject shipB = GetRandomTile(availableTilesB).gameObject;
-                    Deliver(shipB.transform.position + Vector3.up * spawnHeight, shipB.transform);
+                    GameObject tileB = GetRandomTile(availableTilesB).gameObject;
+                    Deliver(tileB.transform.position + Vector3.up * spawnHeight, tileB.transform);
                     Debug.Log("Shot ship B");
                 }
             }
             yield return new WaitForSeconds(timeBetweenShots);
         }
-        DestroyObject(dragons_aux);
+        DestroyObject(dragonsInstance);
         StartCoroutine(UnsetWaterColor());
         var vignette = PP2.vignette.settings;
         var chromaticAberation = PP2.chromaticAberration.settings;

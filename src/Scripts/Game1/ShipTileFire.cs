@@ -53,11 +53,11 @@ public class ShipTileFire : ShipTile
             Debug.Log("Tile at row: " + row + ", column: " + column + "failed to find any available neighbours");
             return;
         }
-        var tilePosition = area[0];
-        var isTileSlimeCheck = tilePosition as ShipTileSlime;
-        if (isTileSlimeCheck != null && FireStarterEffect.SlimeComboEnabled == true)
+        var targetTile = area[0];
+        var slimeTile = targetTile as ShipTileSlime;
+        if (slimeTile != null && FireStarterEffect.SlimeComboEnabled == true)
         {
-            var slimesToSwitch = shipManager.GetCluster(tilePosition.row, tilePosition.column, Tiles.Slime);
+            var slimesToSwitch = shipManager.GetCluster(targetTile.row, targetTile.column, Tiles.Slime);
             foreach (var slime in slimesToSwitch)
             {
                 var sRow = slime.row;
@@ -71,9 +71,9 @@ public class ShipTileFire : ShipTile
         }
         else
         {
-            var tileRow = tilePosition.row;
-            var tileColumn = tilePosition.column;
-            shipManager.RefreshTile(tilePosition.row, tilePosition.column, tileType);
+            var tileRow = targetTile.row;
+            var tileColumn = targetTile.column;
+            shipManager.RefreshTile(targetTile.row, targetTile.column, tileType);
 
             var fireTile = (shipManager.GetTile(tileRow, tileColumn)) as ShipTileFire;
             if (fireTile)

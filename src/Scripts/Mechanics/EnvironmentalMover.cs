@@ -45,8 +45,8 @@ public class EnvironmentalMover : MonoBehaviour
 
         if (randomRotationOnStart)
         {
-            float num = Random.Range(0, 360);
-            transform.rotation = Quaternion.Euler(new Vector3(0, num, 0));
+            float angle = Random.Range(0, 360);
+            transform.rotation = Quaternion.Euler(new Vector3(0, angle, 0));
         }
 
         destination = transform.position + (Vector3.forward * travelDistance);

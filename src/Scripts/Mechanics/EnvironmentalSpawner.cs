@@ -40,14 +40,14 @@ public class EnvironmentalSpawner : MonoBehaviour
     /// </summary>
     private GameObject GetModelToSpawn()
     {
-        int num = Random.Range(0, toSpawn.Count);
-        return toSpawn[num];
+        int index = Random.Range(0, toSpawn.Count);
+        return toSpawn[index];
     }
 
     private void Spawn(GameObject modelPrefab)
     {
-        int num = Random.Range(0, spawnPoints.Count);
-        var spawnPoint = spawnPoints[num];
+        int index = Random.Range(0, spawnPoints.Count);
+        var spawnPoint = spawnPoints[index];
 
         var model = Instantiate(modelPrefab, spawnPoint);
 

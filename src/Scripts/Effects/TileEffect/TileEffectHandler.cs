@@ -47,9 +47,9 @@ public class TileEffectHandler : EffectHandler
             // Check for players with Physic.OverlapSphere
             // Kill them and find the other player
             Collider[] colliders = Physics.OverlapSphere(targetTile.transform.position, ShipTile.tileLength, LayerMask.GetMask("Player"));
-            foreach (var item in colliders)
+            foreach (var collider in colliders)
             {
-                PlayerController pcont = item.gameObject.GetComponent<PlayerController>();
+                PlayerController pcont = collider.gameObject.GetComponent<PlayerController>();
 
                 if (pcont != null)
                 {
