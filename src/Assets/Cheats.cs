@@ -5,7 +5,7 @@ using XInputDotNetPure;
 
 public class Cheats : MonoBehaviour
 {
-    int aux;
+    int lastPlayerNumber;
     GameObject ship1, ship2;
     public GameObject drunkenBallz, explosiveBallz, fireBallz, slimeBallz, tauntBallz, monkeyBallz;
 
@@ -182,13 +182,13 @@ public class Cheats : MonoBehaviour
             }
             if (Input.GetButtonDown("CC")) //change numbers
             {
-                aux = InGameManager.Instance.GetPlayer(GameManager.Instance.numberOfPlayers - 1).GetComponent<PlayerController>().playerNumber;
+                lastPlayerNumber = InGameManager.Instance.GetPlayer(GameManager.Instance.numberOfPlayers - 1).GetComponent<PlayerController>().playerNumber;
                 InGameManager.Instance.GetPlayer(3).GetComponent<PlayerController>().playerNumber = InGameManager.Instance.GetPlayer(0).GetComponent<PlayerController>().playerNumber;
                 for (int i = 0; i < 2; i++)
                 {
                     InGameManager.Instance.GetPlayer(i).GetComponent<PlayerController>().playerNumber = InGameManager.Instance.GetPlayer(i + 1).GetComponent<PlayerController>().playerNumber;
                 }
-                InGameManager.Instance.GetPlayer(2).GetComponent<PlayerController>().playerNumber = aux;
+                InGameManager.Instance.GetPlayer(2).GetComponent<PlayerController>().playerNumber = lastPlayerNumber;
             }
         }
     }

@@ -60,7 +60,7 @@ public class Firestorm : RandomEvent
 
     public bool ActivatePostWithError = true;
     public bool ActivatePostPersistent;
-    PostProcessingProfile PP2;
+    PostProcessingProfile postProcessingProfile;
 
     private float originalVignette;
     private float originalAberation;
@@ -70,7 +70,7 @@ public class Firestorm : RandomEvent
 
     void Awake()
     {
-        PP2 = Instantiate(Camera.main.GetComponent<PostProcessingBehaviour>().profile);
+        postProcessingProfile = Instantiate(Camera.main.GetComponent<PostProcessingBehaviour>().profile);
         originalAberation = Camera.main.GetComponent<PostProcessingBehaviour>().profile.chromaticAberration.settings.intensity;
         originalVignette = Camera.main.GetComponent<PostProcessingBehaviour>().profile.vignette.settings.intensity;
     }
@@ -80,8 +80,8 @@ public class Firestorm : RandomEvent
         int sampling = 1000;
         float rate = .015f;
 
-        var vignette = PP2.vignette.settings;
-        var chromaticAberation = PP2.chromaticAberration.settings;
+        var vignette = postProcessingProfile.vignette.settings;
+        var chromaticAberation = postProcessingProfile.chromaticAberration.settings;
 
         for (int i = 0; i < sampling && eventActive; i++)
         {
@@ -89,9 +89,9 @@ public class Firestorm : RandomEvent
             vignette.intensity += vignetteIntensity / sampling;
             
             chromaticAberation.intensity += aberationIntensity / sampling;
-            PP2.chromaticAberration.settings = chromaticAberation;
-            PP2.vignette.settings = vignette;
-            Camera.main.GetComponent<PostProcessingBehaviour>().profile = PP2;
+            postProcessingProfile.chromaticAberration.settings = chromaticAberation;
+            postProcessingProfile.vignette.settings = vignette;
+            Camera.main.GetComponent<PostProcessingBehaviour>().profile = postProcessingProfile;
 
             yield return new WaitForSeconds(rate);
         }
@@ -102,8 +102,8 @@ public class Firestorm : RandomEvent
         int sampling = 1000;
         float rate = .015f;
 
-        var vignette = PP2.vignette.settings;
-        var chromaticAberation = PP2.chromaticAberration.settings;
+        var vignette = postProcessingProfile.vignette.settings;
+        var chromaticAberation = postProcessingProfile.chromaticAberration.settings;
 
         for (int i = 0; i < sampling && eventActive; i++)
         {
@@ -111,10 +111,10 @@ public class Firestorm : RandomEvent
             vignette.intensity += vignetteIntensity / sampling;
 
             chromaticAberation.intensity += aberationIntensity / sampling;
-            PP2.chromaticAberration.settings = chromaticAberation;
-            PP2.vignette.settings = vignette;
-            Camera.main.GetComponent<PostProcessingBehaviour>().profile.vignette.settings = PP2.vignette.settings;
-            Camera.main.GetComponent<PostProcessingBehaviour>().profile.chromaticAberration.settings = PP2.chromaticAberration.settings;
+            postProcessingProfile.chromaticAberration.settings = chromaticAberation;
+            postProcessingProfile.vignette.settings = vignette;
+            Camera.main.GetComponent<PostProcessingBehaviour>().profile.vignette.settings = postProcessingProfile.vignette.settings;
+            Camera.main.GetComponent<PostProcessingBehaviour>().profile.chromaticAberration.settings = postProcessingProfile.chromaticAberration.settings;
             yield return new WaitForSeconds(rate);
         }
     }
@@ -159,12 +159,12 @@ public class Firestorm : RandomEvent
         }
         DestroyObject(dragonsInstance);
         StartCoroutine(UnsetWaterColor());
-        var vignette = PP2.vignette.settings;
-        var chromaticAberation = PP2.chromaticAberration.settings;
+        var vignette = postProcessingProfile.vignette.settings;
+        var chromaticAberation = postProcessingProfile.chromaticAberration.settings;
         vignette.intensity = originalVignette;
         chromaticAberation.intensity = originalAberation;
-        PP2.vignette.settings = vignette;
-        PP2.chromaticAberration.settings = chromaticAberation;
+        postProcessingProfile.vignette.settings = vignette;
+        postProcessingProfile.chromaticAberration.settings = chromaticAberation;
         Camera.main.GetComponent<PostProcessingBehaviour>().profile.vignette.settings = vignette;
         Camera.main.GetComponent<PostProcessingBehaviour>().profile.chromaticAberration.settings = chromaticAberation;
     }

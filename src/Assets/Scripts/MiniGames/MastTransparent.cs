@@ -3,7 +3,7 @@ using UnityEngine;
 public class MastTransparent : MonoBehaviour {
 
     public GameObject mast;
-    private int nr;
+    private int playersInside;
     private bool isTriggered;
     public Material[] materialTransparent;
     public Material[] materialDefault;
@@ -16,19 +16,19 @@ public class MastTransparent : MonoBehaviour {
 	// Use this for initialization
 	void Start ()
     {
-        nr = 0;
+        playersInside = 0;
 	}
 	
 	void OnTriggerEnter (Collider other)
     {
 		if(other.tag =="Player")
         {
-            if (nr == 0)
+            if (playersInside == 0)
             {
                 SetMaterialTransparent();
                 isTriggered = true;
             }
-            nr++;
+            playersInside++;
         }
 	}
 
@@ -48,13 +48,13 @@ public class MastTransparent : MonoBehaviour {
     { 
         if(other.tag == "Player")
         {
-            nr--; 
+            playersInside--; 
         }
     }
 
     // Update is called once per frame
     void Update() {
-        if (isTriggered && nr == 0)
+        if (isTriggered && playersInside == 0)
         {
             SetMaterialOpaque();
         }

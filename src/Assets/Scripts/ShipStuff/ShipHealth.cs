@@ -21,7 +21,7 @@ public class ShipHealth : MonoBehaviour {
 	private float hp = 100f;
 	public float maxHealth = 100f;
 	private float progressHealth = 1f;
-	private float progress2 = 1f;
+	private float trailingProgress = 1f;
 	public float speed = 2f;
 	public float scalingSpeed = 2f;
 	public Vector3 maxScale = new Vector3(2, 2, 2);
@@ -66,9 +66,9 @@ public class ShipHealth : MonoBehaviour {
 
 		ChangeColor();
 		sliderForHealth.value = progressHealth;
-		slider.value = progress2;
-		if (progressHealth < progress2 && progressHealth > 0) {
-			progress2 -= Time.deltaTime * speed;
+		slider.value = trailingProgress;
+		if (progressHealth < trailingProgress && progressHealth > 0) {
+			trailingProgress -= Time.deltaTime * speed;
 		}
 		if (scaling) {
 			sliderTransform.localScale = Vector3.Lerp(sliderTransform.localScale, maxScale, Time.deltaTime * scalingSpeed);
@@ -118,7 +118,7 @@ public class ShipHealth : MonoBehaviour {
 
 
 			fill.color = new Color(0, 0, 0, 0);
-			progress2 = 0;
+			trailingProgress = 0;
 			slider.value = 0;
 
 			for (int i = 0; i < 4; i++) {

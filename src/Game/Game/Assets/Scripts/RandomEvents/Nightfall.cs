@@ -41,7 +41,7 @@ public class Nightfall : RandomEvent
     public int numberOfLightnings;
 
     public GameObject particles;
-    private ParticleSystemManager particless;
+    private ParticleSystemManager particleSystemManager;
 
     public GameObject lightningLightPrefab;
     private GameObject lightningLight;
@@ -56,7 +56,7 @@ public class Nightfall : RandomEvent
 
     private void Awake()
     {
-        particless = particles.GetComponent<ParticleSystemManager>();
+        particleSystemManager = particles.GetComponent<ParticleSystemManager>();
     }
 
     private void Start()
@@ -247,8 +247,8 @@ public class Nightfall : RandomEvent
                 randomTile.transform.rotation = Quaternion.Euler(90, 0, 0);
 
                 Debug.Log("Tile: " + randomTile);
-                Debug.Log("Particle sistem manager: " + particless);
-                ParticleSystem strike = particless.MakeParticles(ParticleType.lightningStrike, randomTile.transform, randomTile.transform.rotation, 2);
+                Debug.Log("Particle sistem manager: " + particleSystemManager);
+                ParticleSystem strike = particleSystemManager.MakeParticles(ParticleType.lightningStrike, randomTile.transform, randomTile.transform.rotation, 2);
                 Debug.Log("Particle sistem created: " + strike);
                 tileManager.RefreshTile(randomTile.row, randomTile.column, Tiles.Fire);
                 SoundManager.Instance.PlaySoundAtPoint("Thunder", lightningLight.transform.position, 1);
