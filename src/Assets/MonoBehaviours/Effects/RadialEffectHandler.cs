@@ -43,8 +43,8 @@ public class RadialEffectHandler : EffectHandler
     {
         if (effect.damage > 0)
         {
-            ShipHealth hi = targetTile.transform.root.GetComponent<ShipHealth>();
-            if (hi == null)
+            ShipHealth shipHealth = targetTile.transform.root.GetComponent<ShipHealth>();
+            if (shipHealth == null)
             {
                 Debug.Log("TileEffect failed to find shipHealth component");
             }
@@ -52,8 +52,8 @@ public class RadialEffectHandler : EffectHandler
             {
                 float damageToTake =
                     effect.damage - effect.damage * targetTile.damageReductionPercent / 100f; ;
-                hi.ShipTakeDamage(damageToTake);
-                hi.AddDamageScore(damageToTake);
+                shipHealth.ShipTakeDamage(damageToTake);
+                shipHealth.AddDamageScore(damageToTake);
             }
         }
     }

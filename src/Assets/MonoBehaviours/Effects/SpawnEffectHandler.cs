@@ -14,8 +14,8 @@ public class SpawnEffectHandler : EffectHandler
         ShipTile tile = Target.GetComponent<ShipTile>();
         if (effect.damage > 0)
         {
-            ShipHealth hi = tile.transform.root.GetComponent<ShipHealth>();
-            if (hi == null)
+            ShipHealth shipHealth = tile.transform.root.GetComponent<ShipHealth>();
+            if (shipHealth == null)
             {
                 Debug.Log("TileEffect failed to find shipHealth component");
             }
@@ -23,8 +23,8 @@ public class SpawnEffectHandler : EffectHandler
             {
                 float damageToTake =
                     effect.damage - effect.damage * tile.damageReductionPercent / 100f; ;
-                hi.ShipTakeDamage(damageToTake);
-                hi.AddDamageScore(damageToTake);
+                shipHealth.ShipTakeDamage(damageToTake);
+                shipHealth.AddDamageScore(damageToTake);
             }
         }
 
