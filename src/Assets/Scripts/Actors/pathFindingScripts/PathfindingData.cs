@@ -103,7 +103,7 @@ public class PathfindingData
     public AIWaypoint FindNearestWaypoint(Vector3 targetPosition)
     {
         AIWaypoint nearest = null;
-        float bestSquareMagnitude = float.MaxValue;
+        float bestDistance = float.MaxValue;
 
         foreach (AIWaypoint node in waypoints.Keys)
         {
@@ -111,11 +111,11 @@ public class PathfindingData
             {
                 continue;
             }
-            float currentSquareMagnitude = (node.transform.position - targetPosition).magnitude;
-            if (currentSquareMagnitude < bestSquareMagnitude)
+            float currentDistance = (node.transform.position - targetPosition).magnitude;
+            if (currentDistance < bestDistance)
             {
                 nearest = node;
-                bestSquareMagnitude = currentSquareMagnitude;
+                bestDistance = currentDistance;
             }
         }
         return nearest;
