@@ -183,10 +183,10 @@ public class CraftingTableScript : Interactable
             if (TutorialManager.Instance.tutorial == true)
                 return null;
 
-            Item victim = craftingSystem.Craft();
+            Item craftedItem = craftingSystem.Craft();
             ownedItem = null;
             currentIngredients--;
-            return victim;
+            return craftedItem;
         }
         return null;
     }

@@ -93,8 +93,8 @@ public class ForgeScript : Interactable
         if (given.GetItemType() == typeCrafted && currentIngredients < recipeDimension)
         {
             if (currentIngredients == 0 && ownedItem != null) return false;
-            var con = craftingSystem.AddItem(given);
-            if (con)
+            var added = craftingSystem.AddItem(given);
+            if (added)
             {
                 buttonManager.Check(shipIndex, gameObject, buttonManager.PrefabA);
                 ownedItem = given;
