@@ -12,7 +12,7 @@ public class CannonUI : MonoBehaviour
     [SerializeField] private bool alwaysWantPanel;
 
     private Transform targetPanel;
-    private CannonScript tableScript;
+    private CannonScript cannonScript;
 
     private Item onTable;
 
@@ -27,7 +27,7 @@ public class CannonUI : MonoBehaviour
     {
         targetPanel = Instantiate(panelPrefab, InGameManager.Instance.panelUi.transform);
         targetPanel.gameObject.tag = "CannonPanel";
-        tableScript = GetComponent<CannonScript>();
+        cannonScript = GetComponent<CannonScript>();
 
         img = Instantiate(imagePrefab, targetPanel);
         img.sprite = emptySlotSprite;
@@ -45,7 +45,7 @@ public class CannonUI : MonoBehaviour
         targetPanel.transform.position = Camera.main.WorldToScreenPoint(transform.position + Vector3.up * panelY + Vector3.right * panelX);
         hintPanel.transform.position = Camera.main.WorldToScreenPoint(transform.position);
 
-        onTable = tableScript.GetItem();
+        onTable = cannonScript.GetItem();
         if(onTable == null)
         {
             img.sprite = emptySlotSprite;
