@@ -296,7 +296,7 @@ public class CannonScript : Interactable
             {
                 if (playerUsingCannon.GetComponentInChildren<PlayerVisionScript>().closestObj != null)
                 {
-                    if (((GameObject)this.gameObject).Equals(playerUsingCannon.GetComponentInChildren<PlayerVisionScript>().closestObj.gameObject) == false)
+                    if (this.gameObject.Equals(playerUsingCannon.GetComponentInChildren<PlayerVisionScript>().closestObj.gameObject) == false)
                     {
                         ResetCannon();
                     }
