@@ -67,9 +67,9 @@ public class PlayerParticles : MonoBehaviour
     {
         if (!EffectParticles.ContainsKey(effectType) && effectType != ParticleType.buffEffect)
         {
-            var tmp = ParticleSystemManager.GetInstance().MakeParticles(effectType, effectSpawnPoint.transform, duration);
-            tmp.transform.SetParent(effectSpawnPoint.transform);
-            EffectParticles.Add(effectType, tmp);
+            var particles = ParticleSystemManager.GetInstance().MakeParticles(effectType, effectSpawnPoint.transform, duration);
+            particles.transform.SetParent(effectSpawnPoint.transform);
+            EffectParticles.Add(effectType, particles);
             numberOfTimesAdded.Add(effectType, 1);
         }
         else if (EffectParticles.ContainsKey(effectType))
@@ -90,9 +90,9 @@ public class PlayerParticles : MonoBehaviour
         {
             if (effectType != ParticleType.buffEffect)
             {
-                var tmp = ParticleSystemManager.GetInstance().MakeParticles(effectType, effectSpawnPoint.transform, offset, duration);
-                tmp.transform.SetParent(effectSpawnPoint.transform);
-                EffectParticles.Add(effectType, tmp);
+                var particles = ParticleSystemManager.GetInstance().MakeParticles(effectType, effectSpawnPoint.transform, offset, duration);
+                particles.transform.SetParent(effectSpawnPoint.transform);
+                EffectParticles.Add(effectType, particles);
                 numberOfTimesAdded.Add(effectType, 1);
             }
         }

@@ -105,8 +105,8 @@ public class CannonScript : Interactable
         }
         if(enabledTorch)
         {
-            PlayerController player1 = player.GetComponent<PlayerController>();
-            Item itemInHand = player1.heldObj;
+            PlayerController playerController = player.GetComponent<PlayerController>();
+            Item itemInHand = playerController.heldObj;
             if(itemInHand == null || itemInHand.GetItemType() != ItemType.Torch)
             {
                 playerUsingCannon = null;
@@ -382,8 +382,8 @@ public class CannonScript : Interactable
                     onCooldown = true;
                     currentCooldown = ((DeliverableItem)ownedItem).cooldown;
                     cooldownTime = currentCooldown;
-                    ParticleSystem job = ParticleSystemManager.GetInstance().MakeParticles(ParticleType.cannonCooldown, cannonTip, cooldownTime);
-                    job.transform.SetParent(this.transform);
+                    ParticleSystem cooldownParticles = ParticleSystemManager.GetInstance().MakeParticles(ParticleType.cannonCooldown, cannonTip, cooldownTime);
+                    cooldownParticles.transform.SetParent(this.transform);
                     isFiring = false;
                     currentFiringTimer = 0f;
                     ownedItem = null;

@@ -76,8 +76,8 @@ public abstract class Interactable : MonoBehaviour
             }
             else
             {
-                Renderer[] swag = GetComponentsInChildren<Renderer>();
-                if (swag != null)
+                Renderer[] renderers = GetComponentsInChildren<Renderer>();
+                if (renderers != null)
                 {
                     for (int i = 0; i < colors.Length; ++i)
                     {
@@ -85,9 +85,9 @@ public abstract class Interactable : MonoBehaviour
                         {
                             print("No ingamemanager ffs");
                         }
-                        if (swag[i].material.HasProperty("_Color"))
+                        if (renderers[i].material.HasProperty("_Color"))
                         {
-                            swag[i].material.color = colors[i] + manager.highlightMaterial.color;
+                            renderers[i].material.color = colors[i] + manager.highlightMaterial.color;
                         }
                     }
                 }
