@@ -646,8 +646,8 @@ public class PlayerController : MonoBehaviour
 
     private void ConsumeItem()
     {
-        Consumable tempItem = heldObj as Consumable;
-        if (tempItem != null)
+        Consumable consumable = heldObj as Consumable;
+        if (consumable != null)
         {
             GameObject target;
 
@@ -666,7 +666,7 @@ public class PlayerController : MonoBehaviour
                 target = gameObject;
             }
 
-            EffectHandler handler = EffectHandlerFactory.Instance.GetHandler(tempItem.effect, target);
+            EffectHandler handler = EffectHandlerFactory.Instance.GetHandler(consumable.effect, target);
             handler.ApplyEffect();
             heldObj = null;
         }

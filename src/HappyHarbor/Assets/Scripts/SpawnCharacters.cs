@@ -203,16 +203,16 @@ public class SpawnCharacters : MonoBehaviour
             }
         }
 
-        Transform aux;
+        Transform spawnPoint;
         #region Team A           
             if (teams[i] == 1)
             {
                if (respawn)  // If the player is respawning
                {
-                   aux = respawnPoint[i];
+                   spawnPoint = respawnPoint[i];
                    if (TutorialManager.Instance.tutorial)
                    {
-                       aux = transform.Find("TeamA").transform.Find("Player" + playerNumInTeam[i]).transform;
+                       spawnPoint = transform.Find("TeamA").transform.Find("Player" + playerNumInTeam[i]).transform;
                    }
 
                    yield return new WaitForFixedUpdate();
@@ -221,7 +221,7 @@ public class SpawnCharacters : MonoBehaviour
                     {
                         yield break;
                     }
-                targetPlayer.GetComponent<PlayerController>().Respawn(aux);    // Prior reset the status, position and health of the player
+                targetPlayer.GetComponent<PlayerController>().Respawn(spawnPoint);    // Prior reset the status, position and health of the player
 
                    bar[i].SetSliderValue(0f);
                    StartCoroutine(Blink(i, numberOfBlinks));
@@ -235,8 +235,8 @@ public class SpawnCharacters : MonoBehaviour
                else 
                {
                     // Instantiates the player chars
-                    aux = transform.Find("TeamA").transform.Find("Player" + playerNumInTeam[i]).transform;
-                    targetPlayer = Instantiate(playerPrefab[GameManager.Instance.controllers[i].GetMesh()], aux.position, playerPrefab[GameManager.Instance.controllers[i].GetMesh()].transform.rotation);
+                    spawnPoint = transform.Find("TeamA").transform.Find("Player" + playerNumInTeam[i]).transform;
+                    targetPlayer = Instantiate(playerPrefab[GameManager.Instance.controllers[i].GetMesh()], spawnPoint.position, playerPrefab[GameManager.Instance.controllers[i].GetMesh()].transform.rotation);
                     targetPlayer.transform.parent = InGameManager.Instance.GetShip(0).transform;
                     InGameManager.Instance.SetPlayer(targetPlayer, i);
                 }
@@ -251,11 +251,11 @@ public class SpawnCharacters : MonoBehaviour
                if (respawn)
                {
 
-                   aux = respawnPoint[i];
+                   spawnPoint = respawnPoint[i];
                    
                    if (TutorialManager.Instance.tutorial)
                    {
-                       aux = transform.Find("TeamB").transform.Find("Player" + playerNumInTeam[i]).transform;
+                       spawnPoint = transform.Find("TeamB").transform.Find("Player" + playerNumInTeam[i]).transform;
                    }
 
                    yield return new WaitForFixedUpdate();
@@ -264,7 +264,7 @@ public class SpawnCharacters : MonoBehaviour
                    {
                        yield break;
                    }
-                   targetPlayer.GetComponent<PlayerController>().Respawn(aux);
+                   targetPlayer.GetComponent<PlayerController>().Respawn(spawnPoint);
 
                    StartCoroutine(Blink(i, numberOfBlinks));
 
@@ -279,8 +279,8 @@ public class SpawnCharacters : MonoBehaviour
                else
                {
                     // Instantiates the player chars
-                    aux = transform.Find("TeamB").transform.Find("Player" + playerNumInTeam[i]).transform;
-                    targetPlayer = Instantiate(playerPrefab[GameManager.Instance.controllers[i].GetMesh()], aux.position, playerPrefab[GameManager.Instance.controllers[i].GetMesh()].transform.rotation);
+                    spawnPoint = transform.Find("TeamB").transform.Find("Player" + playerNumInTeam[i]).transform;
+                    targetPlayer = Instantiate(playerPrefab[GameManager.Instance.controllers[i].GetMesh()], spawnPoint.position, playerPrefab[GameManager.Instance.controllers[i].GetMesh()].transform.rotation);
                     targetPlayer.transform.parent = InGameManager.Instance.GetShip(1).transform;
                     InGameManager.Instance.SetPlayer(targetPlayer, i);
                 }
