@@ -7,7 +7,7 @@ public class PlayerVisionScript : MonoBehaviour {
 
 	public bool isColliding = false;
 	private float currentDist;
-	private bool shit = false;
+	private bool foundInteractable = false;
 
 	private Material highlightMat;
 	private Transform playerTransform;
@@ -26,17 +26,17 @@ public class PlayerVisionScript : MonoBehaviour {
 
 	void FixedUpdate() {
 
-		if (!shit) {
+		if (!foundInteractable) {
 			isColliding = false;
 		} else {
 			isColliding = true;
 		}
 
-		if (CanHighlight() && !shit) {
+		if (CanHighlight() && !foundInteractable) {
 			closestObj.GetComponent<Interactable>().UnsetHighLight();
 
 		}
-		shit = false;
+		foundInteractable = false;
 		closestObj = null;
 		closestDist = 100;
 	}
@@ -45,7 +45,7 @@ public class PlayerVisionScript : MonoBehaviour {
 
 		if (other.CompareTag("Interactable") || other.CompareTag("Player") && !other.gameObject.GetComponent<PlayerController>().IsNormal) {
 			
-			shit = true;
+			foundInteractable = true;
 			currentDist = Vector3.Distance(playerTransform.position, other.transform.position);
 
 			if (currentDist < closestDist || closestObj == null) {
