@@ -264,8 +264,8 @@ public class CannonScript : Interactable
 
         ownedItem = null;
         buttonManager = ButtonScript.instance;
-        Transform shipOut = this.transform.root;
-        if (shipOut.name == "ShipB") shipIndex = 1;
+        Transform shipTransform = this.transform.root;
+        if (shipTransform.name == "ShipB") shipIndex = 1;
         else shipIndex = 0;
         progressScript = GetComponent<ProgressRadialBar>();
         animator = GetComponent<Animator>();

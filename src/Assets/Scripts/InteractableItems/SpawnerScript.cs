@@ -22,8 +22,8 @@ public class SpawnerScript : Interactable
     {
         ownedItem = null;
         progress = 0;
-        Transform shipOut = this.transform.root;
-        if (shipOut.name == "ShipB") shipIndex = 1;
+        Transform shipTransform = this.transform.root;
+        if (shipTransform.name == "ShipB") shipIndex = 1;
         else shipIndex = 0;
         buttonManager = ButtonScript.instance;
 

@@ -8,8 +8,8 @@ public class TableScript : Interactable
     void Start()
     {
         buttonManager = ButtonScript.instance;
-        Transform shipOut = this.transform.root;
-        if (shipOut.name == "ShipB") shipIndex = 1;
+        Transform shipTransform = this.transform.root;
+        if (shipTransform.name == "ShipB") shipIndex = 1;
         else shipIndex = 0;
     }
 
