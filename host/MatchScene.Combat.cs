@@ -6,7 +6,7 @@ using B = HappyHarbor.Build;
 namespace HappyHarbor
 {
     /// <summary>
-    /// The match, part 3: the cannons and turrets, the balls and what they do, the fire, slime, drunken, taunt bomb and
+    /// The match: the cannons and turrets, the balls and what they do, the fire, slime, drunken, taunt bomb and
     /// armour tiles, each ship's health, its bars and the sinking.
     /// </summary>
     public static partial class MatchScene

@@ -7,7 +7,7 @@ using B = HappyHarbor.Build;
 namespace HappyHarbor
 {
     /// <summary>
-    /// The match, part 2: each ship's forge (0,4) and alchemy table (6,3) with their panels and recipe drop-downs, and the
+    /// The match: each ship's forge (0,4) and alchemy table (6,3) with their panels and recipe drop-downs, and the
     /// decks' setting the armour kit needs. The broken and fire tiles that pirates repair are made in MatchScene.Combat.
     /// </summary>
     public static partial class MatchScene

@@ -5,7 +5,7 @@ using B = HappyHarbor.Build;
 namespace HappyHarbor
 {
     /// <summary>
-    /// The match, part 5: the scene around the ships (sea, birds and drifting props, masts, stern lights, the
+    /// The match: the scene around the ships (sea, birds and drifting props, masts, stern lights, the
     /// leaping dolphin and its ripples, spinning tiles, the editor's deck previews, the item black hole, the pulsing
     /// cannon bars) and the cheats.
     /// </summary>

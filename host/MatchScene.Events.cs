@@ -5,7 +5,7 @@ using B = HappyHarbor.Build;
 namespace HappyHarbor
 {
     /// <summary>
-    /// The match, part 4: the RandomEventManager's clock and its events (children of "Events", moved under the manager; "Tidal
+    /// The match: the RandomEventManager's clock and its events (children of "Events", moved under the manager; "Tidal
     /// Wave" is the name WaveController looks up), the final firestorm, the sea that events tint (InGameManager.water), sun,
     /// lanterns, clouds, the VibrationManager, the idle timer's event and the pirates' AI settings.
     /// </summary>

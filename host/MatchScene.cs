@@ -62,7 +62,7 @@ namespace HappyHarbor
             public Vector3 WorldCell(int row, int column) { return Root.transform.TransformPoint(Cell(row, column)); }
         }
 
-        // The other issues' parts, each implemented in its own partial file (MatchScene.*.cs), run once the ships,
+        // The other parts, each implemented in its own partial file (MatchScene.*.cs), run once the ships,
         // stations and pirates are built and before the tile prefabs are handed to the decks.
         static partial void CraftingParts(Parts match); // forge, alchemy tables, consumables, repairs
         static partial void CombatParts(Parts m);     // cannons, shots, fire, special tiles, ship health
