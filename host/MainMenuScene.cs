@@ -18,8 +18,7 @@ namespace HappyHarbor
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
 
-            Canvas canvas = B.Canvas();
-            GameObject ui = canvas.gameObject;
+            GameObject ui = B.Canvas().gameObject;
             LoadingScreen(ui.transform);
             Text fps = B.Text(ui.transform, "FPS", "");
 

@@ -21,8 +21,7 @@ namespace HappyHarbor
             // A cannon's aim ends a tile short of the first row hitbox in its way: the rows sit just behind each deck's far edge.
             RowHitbox().transform.localScale = new Vector3(1, 4, 2);
             // CannonUI reads the Nightfall under the RandomEventManager as soon as a cannon is loaded (the events part sets it up).
-            GameObject nightfall = B.Object("Nightfall", m.Events.transform);
-            nightfall.AddComponent<Nightfall>().particles = GameObject.Find("ParticleSystemManager");
+            B.Object("Nightfall", m.Events.transform).AddComponent<Nightfall>().particles = GameObject.Find("ParticleSystemManager");
             // The sea's surface (Water) ends the arc between the ships; a trigger, so that a ball falls through it into the water.
             GameObject sea = B.Object("SeaSurface", null, new Vector3(0, -1, 0));
             sea.layer = LayerMask.NameToLayer("Water");

@@ -16,8 +16,7 @@ namespace HappyHarbor
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>();
 
-            Canvas canvas = HappyHarbor.Build.Canvas();
-            Transform ui = canvas.transform;
+            Transform ui = HappyHarbor.Build.Canvas().transform;
 
             GameObject panel = HappyHarbor.Build.Object("VictoryPanel", ui);
             Text victoryText = HappyHarbor.Build.Text(panel.transform, "VictoryText", "");
