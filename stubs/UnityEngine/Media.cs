@@ -367,8 +367,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            string name = CurrentState;
-            AnimationClip clip = Clip(name);
+            AnimationClip clip = Clip(CurrentState);
             return new AnimatorStateInfo { stateLength = clip != null ? clip.length : 0f };
         }
 
