@@ -139,7 +139,7 @@ namespace UnityEngine
     {
         public float intensity = 1f;
         public float range = 10f;
-        public Color color = new Color(1f, 1f, 1f, 1f);
+        public Color color = Color.white;
     }
 
     public class ReflectionProbe : Behaviour
@@ -157,7 +157,7 @@ namespace UnityEngine
 
     public static class Gizmos
     {
-        public static Color color = new Color(1f, 1f, 1f, 1f);
+        public static Color color = Color.white;
         public static void DrawRay(Vector3 from, Vector3 direction) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }
     }
@@ -172,7 +172,7 @@ namespace UnityEngine
             QualitySettings.SetQualityLevel(5);
             Cursor.visible = true;
             Cursor.lockState = CursorLockMode.None;
-            Gizmos.color = new Color(1f, 1f, 1f, 1f);
+            Gizmos.color = Color.white;
         }
     }
 
@@ -185,7 +185,7 @@ namespace UnityEngine
         [SerializeField] float duration = 5f;
         [SerializeField] ParticleSystemSimulationSpace simulationSpace = ParticleSystemSimulationSpace.Local;
         [SerializeField] Transform customSimulationSpace;
-        [SerializeField] MinMaxGradient startColor = new MinMaxGradient(new Color(1f, 1f, 1f, 1f));
+        [SerializeField] MinMaxGradient startColor = new MinMaxGradient(Color.white);
         [SerializeField] bool emissionEnabled = true;
         [SerializeField] MinMaxCurve rateOverTime = new MinMaxCurve(10f);
 
