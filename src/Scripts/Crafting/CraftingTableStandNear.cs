@@ -237,10 +237,10 @@ public class CraftingTableStandNear : Interactable
         }
         else if (currentIngredients == 1)
         {
-            Item victim = craftingSystem.Craft();
+            Item craftedItem = craftingSystem.Craft();
             ownedItem = null;
             currentIngredients--;
-            return victim;
+            return craftedItem;
         }
         return null;
     }
