@@ -49,7 +49,7 @@ public class SoundManager : MonoBehaviour
         {
             if (_instance == null)
             {
-                GameObject soundManagerObject = Instantiate(Resources.Load<GameObject>("SoundManager")) as GameObject;
+                GameObject soundManagerObject = Instantiate(Resources.Load<GameObject>("SoundManager"));
                 if (soundManagerObject == null)
                     Debug.Log("Sound manager not loaded");
                     

@@ -281,8 +281,7 @@ public class Settings : MonoBehaviour {
     public int GetCurrentWidth()
     {
         string[] resolution = options[currentResolutionIndex].Split(' ');
-        int width = int.Parse(resolution[0]);
-        return width;
+        return int.Parse(resolution[0]);
     }
 
     private void CheckChange()
