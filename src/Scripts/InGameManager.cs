@@ -74,7 +74,7 @@ public class InGameManager : MonoBehaviour
 		//Set which team the players are on
 		players[i].GetComponent<PlayerController>().playerTeam = GameManager.Instance.controllers[i].GetTeam();
 		//Set if the player is on or inactive
-		players[i].GetComponent<PlayerController>().isInactive = GameManager.Instance.controllers[i].GetActive();
+		players[i].GetComponent<PlayerController>().isInactive = GameManager.Instance.controllers[i].GetInactive();
 		//Set the colour based on GameManager
 
 		// Emissiveness for this material

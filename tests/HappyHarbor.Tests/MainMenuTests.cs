@@ -144,14 +144,14 @@ namespace HappyHarbor.Tests
             Assert.Contains("YesButton  (0, 0, 0)  image=none  [selected]", Run("press Pause_1", "show Canvas/TutorialMenu"));
             GameManager.Controller[] pads = GameManager.Instance.controllers;
             Assert.Equal(new[] { 1, 1, 2, 2 }, System.Array.ConvertAll(pads, p => p.GetTeam()));
-            Assert.Equal(new[] { false, false, false, true }, System.Array.ConvertAll(pads, p => p.GetActive()));
+            Assert.Equal(new[] { false, false, false, true }, System.Array.ConvertAll(pads, p => p.GetInactive()));
             Assert.Equal(Color.grey, pads[3].GetColor());
             Assert.Contains("Controller Space", Run("press Back_1", "wait 0.6", "show Canvas/COOPMenu"));
             Assert.Equal(new[] { 0f, 0f, 0f, 0f }, Pads());
             // Back in the lobby, the pad that sat out joins a side: all four play.
             Run("axis Horizontal_1 -1", "axis Horizontal_2 -1", "axis Horizontal_3 1", "axis Horizontal_4 1", "wait 0.6", "axis Horizontal_1 0", "axis Horizontal_2 0",
                 "axis Horizontal_3 0", "axis Horizontal_4 0", "press PickUp_1", "press PickUp_2", "press PickUp_3", "press PickUp_4", "press Pause_1");
-            Assert.Equal(new[] { false, false, false, false }, System.Array.ConvertAll(pads, p => p.GetActive()));
+            Assert.Equal(new[] { false, false, false, false }, System.Array.ConvertAll(pads, p => p.GetInactive()));
             NoErrors();
         }
 

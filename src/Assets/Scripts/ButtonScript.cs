@@ -359,7 +359,7 @@ public class ButtonScript : MonoBehaviour
             for (int i = 0; i < 4; i++)
             {
                 InGameManager.Instance.players[i].GetComponent<PlayerController>().canMove = true;
-                if (!GameManager.Instance.controllers[i].GetActive())
+                if (!GameManager.Instance.controllers[i].GetInactive())
                 {
                     playerCount++;
                 }

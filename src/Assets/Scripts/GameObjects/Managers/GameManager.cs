@@ -728,10 +728,10 @@ public class GameManager : MonoBehaviour
             int idSAVE = standardControllerSettings[i].GetID();
             int teamSAVE = standardControllerSettings[i].GetTeam();
             Color colSAVE = standardControllerSettings[i].GetColor();
-            bool act = standardControllerSettings[i].GetActive();
+            bool inactive = standardControllerSettings[i].GetInactive();
             int model = standardControllerSettings[i].GetMesh();
 
-            controllers[i].SetController(idSAVE, teamSAVE, colSAVE, act, model);
+            controllers[i].SetController(idSAVE, teamSAVE, colSAVE, inactive, model);
         }
     }
 
@@ -741,12 +741,12 @@ public class GameManager : MonoBehaviour
         private Color color;
         private bool isInactive;
 
-        public void SetController(int id, int TEAM, Color col, bool active, int playerMesh)
+        public void SetController(int id, int TEAM, Color col, bool inactive, int playerMesh)
         {
             this.ID = id;
             this.team = TEAM;
             this.color = col;
-            this.isInactive = active;
+            this.isInactive = inactive;
             this.playerPrefab = playerMesh;
         }
 
@@ -766,7 +766,7 @@ public class GameManager : MonoBehaviour
         {
             this.color = i;
         }
-        public void SetActive(bool state)
+        public void SetInactive(bool state)
         {
             this.isInactive = state;
         }
@@ -790,7 +790,7 @@ public class GameManager : MonoBehaviour
         {
             return this.color;
         }
-        public bool GetActive()
+        public bool GetInactive()
         {
             return this.isInactive;
         }
