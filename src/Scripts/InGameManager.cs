@@ -10,7 +10,7 @@ public class InGameManager : MonoBehaviour
 	public const int SECOND_SHIP = 1;
 
 	public static InGameManager Instance = null;
-	private bool[] first;
+	private bool[] pirateMaterialSet;
 
 	// Reference to the various ships to fix
 	public GameObject[] ships = new GameObject[2];
@@ -61,7 +61,7 @@ public class InGameManager : MonoBehaviour
 		{
 			players[i] = null;
 		}
-		first = new bool[GameManager.Instance.numberOfPlayers];
+		pirateMaterialSet = new bool[GameManager.Instance.numberOfPlayers];
 	}
 
 	public void SetPlayer(GameObject player, int i)
@@ -78,12 +78,12 @@ public class InGameManager : MonoBehaviour
 		//Set the colour based on GameManager
 
 		// Emissiveness for this material
-		if (!first[i])
+		if (!pirateMaterialSet[i])
 		{
 			players[i].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = GameManager.Instance.controllers[i].GetColor();
 			players[i].transform.Find("pirate").GetComponent<Renderer>().materials[0].EnableKeyword("_EMISSION");
 			players[i].transform.Find("pirate").GetComponent<Renderer>().materials[0].SetColor("_EmissionColor", GameManager.Instance.controllers[i].GetColor() * 0);
-			first[i] = true;
+			pirateMaterialSet[i] = true;
 		}
     }
 

@@ -25,12 +25,12 @@ public class TutorialManager : MonoBehaviour
 
 	private void OnEnable()
 	{
-		bool b = tutorial;
+		bool wasTutorial = tutorial;
 
 		if (toggleTutorial != null)
 			toggleTutorial.isOn = tutorial;
 
-		tutorial = b;
+		tutorial = wasTutorial;
 	}
 
 	// Make sure only one exists

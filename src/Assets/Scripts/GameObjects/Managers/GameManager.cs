@@ -525,35 +525,35 @@ public class GameManager : MonoBehaviour
             XInputDotNetPure.GamePad.SetVibration((XInputDotNetPure.PlayerIndex)2, 0f, 0f);
             XInputDotNetPure.GamePad.SetVibration((XInputDotNetPure.PlayerIndex)3, 0f, 0f);
 
-            bool stopa = false;
+            bool asyncLoad = false;
 
             switch (nextGS)
             {
                 case (GameState.mainmenu):
                     SceneManager.LoadScene("MainMenu");
-                    stopa = false;
+                    asyncLoad = false;
                     break;
                 case (GameState.gamescene):
                     winTeam = 0;
                     InitializeScores();
                     InitialiseStatistics();
                     GameObject.Find("Canvas").transform.Find("LoadingScreenNew").gameObject.SetActive(true);
-                    stopa = true;
+                    asyncLoad = true;
                     StartCoroutine(LoadNewScene("artScene"));
                     break;
                 case (GameState.victoryscene):
                     SceneManager.LoadScene("VictoryMenu");
-                    stopa = false;
+                    asyncLoad = false;
                     break;
                 case (GameState.tutorialscene):
                     GameObject.Find("Canvas").transform.Find("LoadingScreenNew").gameObject.SetActive(true);
-                    stopa = true;
+                    asyncLoad = true;
                     StartCoroutine(LoadNewScene("Tutorial"));
                     break;
             }
             previousGS = currentGS;
             currentGS = nextGS;
-            if (stopa == false) soundManager.ChangeGameState();
+            if (asyncLoad == false) soundManager.ChangeGameState();
         }
     }
 
