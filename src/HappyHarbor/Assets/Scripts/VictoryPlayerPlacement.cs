@@ -263,11 +263,11 @@ public class VictoryPlayerPlacement : MonoBehaviour
     {
         //Turns out we are using no fixed spots.
         int rand = Random.Range(0, randomPlaces.Count);
-        Transform aux = randomPlaces[rand];
+        Transform spawnPoint = randomPlaces[rand];
 
         randomPlaces.RemoveAt(rand);
 
-        return aux;
+        return spawnPoint;
     }
 
     public void DestroyTitles()

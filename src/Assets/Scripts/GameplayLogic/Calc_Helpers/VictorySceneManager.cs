@@ -4,13 +4,13 @@ public class VictorySceneManager : MonoBehaviour
 {
     //players
     public GameObject[] victoryPlayers;
-    private int aux1, aux2;
+    private int nextWinnerSlot, nextLoserSlot;
 
     // Start is called before the first frame update
     void Start()
     {
-        aux1 = 0;
-        aux2 = 2;
+        nextWinnerSlot = 0;
+        nextLoserSlot = 2;
 
         //create victory players
         for (int i = 0; i < GameManager.Instance.numberOfPlayers; i++)
@@ -21,20 +21,20 @@ public class VictorySceneManager : MonoBehaviour
                 switch (i)
                 {
                     case 0:
-                        victoryPlayers[aux1].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(0 / 255f, 105 / 255f, 0 / 255f);
+                        victoryPlayers[nextWinnerSlot].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(0 / 255f, 105 / 255f, 0 / 255f);
                         break;
                     case 1:
-                        victoryPlayers[aux1].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(137 / 255f, 59 / 255f, 0 / 255f);
+                        victoryPlayers[nextWinnerSlot].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(137 / 255f, 59 / 255f, 0 / 255f);
                         break;
                     case 2:
-                        victoryPlayers[aux1].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(0 / 255f, 0 / 255f, 124 / 255f);
+                        victoryPlayers[nextWinnerSlot].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(0 / 255f, 0 / 255f, 124 / 255f);
                         break;
                     case 3:
-                        victoryPlayers[aux1].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(158 / 255f, 158 / 255f, 0 / 255f);
+                        victoryPlayers[nextWinnerSlot].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(158 / 255f, 158 / 255f, 0 / 255f);
                         break;
                 }
                 
-                aux1++;
+                nextWinnerSlot++;
             }
             else
             {
@@ -42,20 +42,20 @@ public class VictorySceneManager : MonoBehaviour
                 switch (i)
                 {
                     case 0:
-                        victoryPlayers[aux2].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(0 / 255f, 105 / 255f, 0 / 255f);
+                        victoryPlayers[nextLoserSlot].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(0 / 255f, 105 / 255f, 0 / 255f);
                         break;
                     case 1:
-                        victoryPlayers[aux2].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(137 / 255f, 59 / 255f, 0 / 255f);
+                        victoryPlayers[nextLoserSlot].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(137 / 255f, 59 / 255f, 0 / 255f);
                         break;
                     case 2:
-                        victoryPlayers[aux2].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(0 / 255f, 0 / 255f, 124 / 255f);
+                        victoryPlayers[nextLoserSlot].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(0 / 255f, 0 / 255f, 124 / 255f);
                         break;
                     case 3:
-                        victoryPlayers[aux2].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(158 / 255f, 158 / 255f, 0 / 255f);
+                        victoryPlayers[nextLoserSlot].transform.Find("pirate").GetComponent<Renderer>().materials[0].color = new Color(158 / 255f, 158 / 255f, 0 / 255f);
                         break;
                 }
 
-                aux2++;
+                nextLoserSlot++;
             }
         }
     }
