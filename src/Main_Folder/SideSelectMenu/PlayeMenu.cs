@@ -24,7 +24,7 @@ public class PlayeMenu : MonoBehaviour
     public GameObject[] Ready_img;
     private SideSelect[] players;
 
-    bool flag_player1_ready=false;
+    bool anyPlayerReady=false;
     int team1 = 0, team2 = 0;
 
     public GameObject mainMenu;
@@ -100,11 +100,11 @@ public class PlayeMenu : MonoBehaviour
                 {
                     A_button[i].SetActive(false);
                     Ready_img[i].SetActive(true);
-                    flag_player1_ready = true;
+                    anyPlayerReady = true;
                     players[i].ready = true;
                 }
 
-                if (Input.GetButtonDown("Back_" + (i + 1).ToString()) && !flag_player1_ready)
+                if (Input.GetButtonDown("Back_" + (i + 1).ToString()) && !anyPlayerReady)
                 {
                     mainMenu.SetActive(true);
                     playMenu.SetActive(false);
@@ -116,7 +116,7 @@ public class PlayeMenu : MonoBehaviour
                     A_button[i].SetActive(true);
                     Ready_img[i].SetActive(false);
                     players[i].ready = false;
-                    flag_player1_ready = players[0].ready || players[1].ready || players[2].ready || players[3].ready;
+                    anyPlayerReady = players[0].ready || players[1].ready || players[2].ready || players[3].ready;
                 }
 
                 if (Input.GetAxisRaw("Horizontal_" + (i + 1).ToString()) < -sensitivity && !players[i].touch_controller && !players[i].ready)

@@ -45,9 +45,9 @@ public class SequenceText : MonoBehaviour
     }
     public void StopAnimation()
     {
-        foreach (Animator requester in animators)
+        foreach (Animator animator in animators)
         {
-            requester.SetTrigger("Active");
+            animator.SetTrigger("Active");
         }
         
     }

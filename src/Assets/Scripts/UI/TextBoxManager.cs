@@ -63,8 +63,8 @@ public class TextBoxManager : MonoBehaviour
         Color col = obj.GetComponent<Image>().color;
         obj.GetComponent<Image>().color = new Color(col.r, col.g, col.b, transparency);
 
-        Image[] objAux = obj.GetComponentsInChildren<Image>();
-        foreach (Image img in objAux)
+        Image[] images = obj.GetComponentsInChildren<Image>();
+        foreach (Image img in images)
         {
             col = img.color;
             img.color = new Color(col.r, col.g, col.b, transparency);
@@ -75,13 +75,13 @@ public class TextBoxManager : MonoBehaviour
     {
         for (int i = 0; i < recipePanels.Length; i++)
         {
-            RecipeTileScript[] recipePanelAux = recipePanels[i].GetComponentsInChildren<RecipeTileScript>();
-            for (int j = 0; j < recipePanelAux.Length; j++)
+            RecipeTileScript[] recipeTiles = recipePanels[i].GetComponentsInChildren<RecipeTileScript>();
+            for (int j = 0; j < recipeTiles.Length; j++)
             {
                 int absCount = j + i * 6;
                 if(recipeToShowNo[currentLine] == 0 || recipeToShowNo[currentLine]-1 == j)
                 {
-                    SetTransparentUI(recipePanelAux[j].gameObject, 1);
+                    SetTransparentUI(recipeTiles[j].gameObject, 1);
                     if(grayPanelsPlaceholders[absCount] != false)
                     {
                         grayPanelsPlaceholders[absCount].SetActive(false);
@@ -89,7 +89,7 @@ public class TextBoxManager : MonoBehaviour
                 }
                 else
                 {
-                    SetTransparentUI(recipePanelAux[j].gameObject, 0);
+                    SetTransparentUI(recipeTiles[j].gameObject, 0);
                     if (j < 3)
                     {
                         if (grayPanelsPlaceholders[absCount])
@@ -98,7 +98,7 @@ public class TextBoxManager : MonoBehaviour
                         }
                         else
                         {
-                            grayPanelsPlaceholders[absCount] = Instantiate(grayPanels[0], recipePanelAux[j].transform.position, recipePanelAux[j].transform.rotation, recipePanelAux[j].transform);
+                            grayPanelsPlaceholders[absCount] = Instantiate(grayPanels[0], recipeTiles[j].transform.position, recipeTiles[j].transform.rotation, recipeTiles[j].transform);
                         }
                     }
                     else
@@ -109,7 +109,7 @@ public class TextBoxManager : MonoBehaviour
                         }
                         else
                         {
-                            grayPanelsPlaceholders[absCount] = Instantiate(grayPanels[1], recipePanelAux[j].transform.position, recipePanelAux[j].transform.rotation, recipePanelAux[j].transform);
+                            grayPanelsPlaceholders[absCount] = Instantiate(grayPanels[1], recipeTiles[j].transform.position, recipeTiles[j].transform.rotation, recipeTiles[j].transform);
                         }
                     }
                     SetTransparentUI(grayPanelsPlaceholders[absCount], 1);

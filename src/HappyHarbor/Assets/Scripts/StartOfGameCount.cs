@@ -14,7 +14,7 @@ public class StartOfGameCount : MonoBehaviour
     [SerializeField] private float zoomPosY;
     [SerializeField] private float zoomPosZ;
 
-    private Vector3 animationOffset;
+    private Vector3 animationStart;
     private Vector3 defaultPos;
 
     private float transition = 0;
@@ -33,11 +33,11 @@ public class StartOfGameCount : MonoBehaviour
         defaultPos = new Vector3(currentPosX, currentPosY, currentPosZ);
         if (!zoom)
         {
-            animationOffset = defaultPos;
+            animationStart = defaultPos;
         }
         else
         {
-            animationOffset = new Vector3(0, zoomPosY, zoomPosZ);
+            animationStart = new Vector3(0, zoomPosY, zoomPosZ);
         }
         countdownText = countdownImage.GetComponentInChildren<Text>();
 
@@ -69,7 +69,7 @@ public class StartOfGameCount : MonoBehaviour
 
                 if (transition <= 1)
                 {
-                    transform.position = Vector3.Lerp(animationOffset, defaultPos, transition);
+                    transform.position = Vector3.Lerp(animationStart, defaultPos, transition);
                     transition += (Time.deltaTime * (1 / animationDuration));
 
                 }
