@@ -93,7 +93,7 @@ public class GameManager : MonoBehaviour
         forgeCrafted = new List<Score>();
 
         title = new PlayerTitle[5];
-        titleGiven = new bool[8];
+        titleGiven = new bool[(int)PlayerTitle.COUNT];
 
         for (int i = 0; i < 5; ++i)
         {
@@ -108,7 +108,7 @@ public class GameManager : MonoBehaviour
             title[i] = PlayerTitle.Default;
         }
 
-        projectilesCount = new int[6];
+        projectilesCount = new int[(int)ProjectileType.COUNT];
     }
 
     /// <summary>
@@ -412,7 +412,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void AssignPlayerTitles()
     {
-        for (int i = 0; i < 8; ++i)
+        for (int i = 0; i < (int)PlayerTitle.COUNT; ++i)
         {
             if (!titleGiven[i])
             {
@@ -440,7 +440,7 @@ public class GameManager : MonoBehaviour
         int nr = 0;
         float minUsed = float.PositiveInfinity;
 
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < (int)ProjectileType.COUNT; ++i)
         {
             if (projectilesCount[i] <= minUsed)
             {
@@ -461,7 +461,7 @@ public class GameManager : MonoBehaviour
         int nr = 0;
         int maxUsed = 0;
 
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < (int)ProjectileType.COUNT; ++i)
         {
             if (projectilesCount[i] >= maxUsed)
             {
@@ -482,7 +482,7 @@ public class GameManager : MonoBehaviour
         int nr = 0;
         int maxUsed = 0;
 
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < (int)ProjectileType.COUNT; ++i)
         {
             if (projectilesCount[i] >= maxUsed)
             {
@@ -503,7 +503,7 @@ public class GameManager : MonoBehaviour
         int nr = 0;
         float minUsed = float.PositiveInfinity;
 
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < (int)ProjectileType.COUNT; ++i)
         {
             if (projectilesCount[i] <= minUsed)
             {
