@@ -24,7 +24,7 @@ public class ShipTileBroken : Interactable
 
     private SoundManager soundManager;
     private AudioSource audioSource;
-    private ShipTileFire decoy;
+    private ShipTileFire fireTile;
     private bool isTaunt;
 
     // Start is called before the first frame update
@@ -74,8 +74,8 @@ public class ShipTileBroken : Interactable
             // LOL, THIS IS TERRIBLE BUT IT WORKS, KINDA
             if (soundManager)
             {
-                decoy = gameObject.GetComponent<ShipTileFire>();
-                if (decoy)
+                fireTile = gameObject.GetComponent<ShipTileFire>();
+                if (fireTile)
                 {
                     audioSource = soundManager.PlaySoundAtGameObject("Splash", gameObject, false);
                 }

@@ -6,7 +6,7 @@ public class BlinkHotPotatoe : MonoBehaviour
     public float[] blinkRates;
     private float blinkRate;
     private bool black;
-    private float defaultColor;
+    private float defaultRed;
     private float transition;
     private Vector4 defaultColorMaterial;
     private Vector4 redColorMaterial;
@@ -22,16 +22,16 @@ public class BlinkHotPotatoe : MonoBehaviour
         if (GetComponentInParent<CannonScript>() != null)
         {
             isCannon = true;
-            defaultColor = GetComponent<MeshRenderer>().materials[1].color.r;
-            defaultColorMaterial = new Vector4(defaultColor, GetComponent<MeshRenderer>().materials[1].color.g,
+            defaultRed = GetComponent<MeshRenderer>().materials[1].color.r;
+            defaultColorMaterial = new Vector4(defaultRed, GetComponent<MeshRenderer>().materials[1].color.g,
                 GetComponent<MeshRenderer>().materials[1].color.b,
                 GetComponent<MeshRenderer>().materials[1].color.a);
             redColorMaterial = new Vector4(1, 0, 0, GetComponent<MeshRenderer>().materials[1].color.a);
         }
         else
         {
-            defaultColor = GetComponent<MeshRenderer>().material.color.r;
-            defaultColorMaterial = new Vector4(defaultColor, GetComponent<MeshRenderer>().material.color.g,
+            defaultRed = GetComponent<MeshRenderer>().material.color.r;
+            defaultColorMaterial = new Vector4(defaultRed, GetComponent<MeshRenderer>().material.color.g,
                 GetComponent<MeshRenderer>().material.color.b, GetComponent<MeshRenderer>().material.color.a);
             redColorMaterial = new Vector4(1, 0, 0, GetComponent<MeshRenderer>().material.color.a);
         }
@@ -86,14 +86,14 @@ public class BlinkHotPotatoe : MonoBehaviour
         {
             if (isCannon)
             {
-                if (GetComponent<MeshRenderer>().materials[1].color.r != defaultColor)
+                if (GetComponent<MeshRenderer>().materials[1].color.r != defaultRed)
                 {
                     ChangeColor(redColorMaterial, defaultColorMaterial);
                 }
             }
             else
             {
-                if (GetComponent<MeshRenderer>().material.color.r != defaultColor)
+                if (GetComponent<MeshRenderer>().material.color.r != defaultRed)
                 {
                     ChangeColor(redColorMaterial, defaultColorMaterial);
                 }
